@@ -1,0 +1,28 @@
+using Cysharp.Threading.Tasks;
+using UnityEngine.SceneManagement;
+using UnityEngine;
+using Common.Util;
+
+
+
+
+public delegate float funcDownloadAsyncStatus(string fname, long currentLength, long totalLength);
+
+
+/// <summary>
+/// A struct, so passing it copies the fields. The delegate reference is copied, not the delegate.
+/// </summary>
+public struct pdDOWNASYNC
+{
+	public string	fileUrl;
+	public string	fileName;
+	public string	savePath;
+	public funcDownloadAsyncStatus asyncFunc;
+}
+
+
+public struct pdDOWNLOAD
+{
+	public string	fileUrl;
+	public string	savePath;
+}

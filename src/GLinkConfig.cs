@@ -1,0 +1,18 @@
+using UnityEngine;
+
+
+
+/// <summary>
+/// These are const, so callers get copies at compile time; edits need a rebuild.
+/// </summary>
+static class GLinkConfig
+{
+	public const string NaverLoginClientId = "YOUR_NAVER_LOGIN_CLIENT_ID";
+	public const string NaverLoginClientSecret = "YOUR_NAVER_LOGIN_CLIENT_SECRET";
+	public const int CafeId = 0;
+	public const string NeoIdConsumerKey	= "YOUR_NEO_ID_CONSUMER_KEY";
+
+	public const int CommunityId = 0;
+
+	public const string Language = "";
+}
