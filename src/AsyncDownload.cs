@@ -1,7 +1,5 @@
-using Cysharp.Threading.Tasks;
 using UnityEngine.SceneManagement;
 using UnityEngine;
-using Common.Util;
 
 
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Unit;
 
 public class EnviromentSound : MonoBehaviour
 {

@@ -1,9 +1,4 @@
 using System.Net.NetworkInformation;
-using Delta.Service.External;
-using Google.Protobuf;
-using Google.Protobuf.Collections;
-using Google.Protobuf.Delta;
-using Google.Protobuf.Delta.Protocol;
 using Newtonsoft.Json;
 using UnityEngine;
 using System.Security.Cryptography;

@@ -5,7 +5,6 @@ using UnityEngine;
 using UnityEngine.SocialPlatforms;
 using GooglePlayGames;
 using GooglePlayGames.BasicApi;
-using GooglePlayGames.BasicApi.SavedGame;
 using Newtonsoft.Json;
 using Delta.Protocol;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using UnityExtension;
 
 /// <summary>
 /// Scrolls server notices across a clipped banner, cycling through the panel slots in turn; a

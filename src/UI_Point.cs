@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Table;
 using Delta;
 using Delta.Protocol;
-using EnhancedUI.EnhancedScroller;
 
 
 /// <summary>

@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using Delta;
 using Delta.Protocol;
-using Delta.CommonUtils;
-using ProtoBuf;
 
 /// <summary>
 /// 내 양어장 정보 리스트

@@ -1,4 +1,3 @@
-using Common;
 using Delta.Protocol;
 using UnityEngine;
 

@@ -1,16 +1,7 @@
-using Common;
-using Common.Util;
-using Delta.Service;
-using Google.Protobuf;
 using Newtonsoft.Json;
 
-using Firebase.Analytics;
-using DataBasedPopupUI;
-using ClientLocalization;
 
 using yield			 = System.Collections.IEnumerator;
-using CriAtomEase	 = PrimitiveAPI.CriAtomEase;
-using network;
 
 
 

@@ -1,5 +1,4 @@
 using System.IO;
-using StringID = Common.StringSheetData.eIndex;
 using UnityEngine;
 
 namespace VoxelBusters.NativePlugins.Demo
