@@ -1,4 +1,4 @@
-// Stand-in for NGUI's EventDelegate: a serializable callback (target + method name, or a raw delegate).
+// Stand-in for NGUI's EventDelegate: a serializable callback, a method (no parameters) by name on a target.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -8,75 +8,35 @@ using UnityEngine;
 [Serializable]
 public class EventDelegate
 {
-	public delegate void Callback();
-
 	public MonoBehaviour target;
 	public string methodName;
 	public bool oneShot;
 
-	[NonSerialized] Callback mCachedCallback;
-	[NonSerialized] bool mRawDelegate;
+	[NonSerialized] MethodInfo mMethod;
+	[NonSerialized] MonoBehaviour mMethodTarget;
 
 	public EventDelegate() { }
-	public EventDelegate(Callback call) { Set(call); }
-	public EventDelegate(MonoBehaviour target, string methodName) { Set(target, methodName); }
-
-	public bool isValid
+	public EventDelegate(MonoBehaviour target, string methodName)
 	{
-		get { return (mRawDelegate && mCachedCallback != null) || (target != null && !string.IsNullOrEmpty(methodName)); }
-	}
-
-	public bool isEnabled
-	{
-		get
-		{
-			if (mRawDelegate && mCachedCallback != null) return true;
-			if (target == null) return false;
-			return target.enabled;
-		}
-	}
-
-	public void Clear()
-	{
-		target = null;
-		methodName = null;
-		mCachedCallback = null;
-		mRawDelegate = false;
-	}
-
-	public void Set(Callback call)
-	{
-		Clear();
-		if (call == null) return;
-		MonoBehaviour mb = call.Target as MonoBehaviour;
-		if (mb != null)
-		{
-			target = mb;
-			methodName = call.Method.Name;
-			mCachedCallback = call;
-		}
-		else
-		{
-			mRawDelegate = true;
-			mCachedCallback = call;
-		}
-	}
-
-	public void Set(MonoBehaviour target, string methodName)
-	{
-		Clear();
 		this.target = target;
 		this.methodName = methodName;
 	}
 
-	Callback Get()
-	{
-		if (mRawDelegate) return mCachedCallback;
-		if (target == null || string.IsNullOrEmpty(methodName)) return null;
-		if (mCachedCallback != null && ReferenceEquals(mCachedCallback.Target, target) && mCachedCallback.Method.Name == methodName)
-			return mCachedCallback;
-		mCachedCallback = null;
+	public bool isValid { get { return target != null && !string.IsNullOrEmpty(methodName); } }
 
+	static MethodInfo FindMethod(Type type, string name)
+	{
+		for (Type t = type; t != null; t = t.BaseType)
+		{
+			foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				if (m.Name == name && m.GetParameters().Length == 0) return m;
+		}
+		return null;
+	}
+
+	public bool Execute()
+	{
+		if (!isValid) return false;
 		if (mMethod == null || !ReferenceEquals(mMethodTarget, target) || mMethod.Name != methodName)
 		{
 			mMethod = FindMethod(target.GetType(), methodName);
@@ -94,64 +54,24 @@ public class EventDelegate
 			if (mMethod == null)
 			{
 				Debug.LogError("Could not find method '" + methodName + "' on " + target.GetType());
-				return null;
+				return false;
 			}
 		}
-		MethodInfo method = mMethod;
-		MonoBehaviour obj = target;
-		return delegate
-		{
-			try { method.Invoke(obj, null); }
-			catch (TargetInvocationException ex) { ExceptionDispatchInfo.Capture(ex.InnerException ?? ex).Throw(); }
-		};
-	}
-
-	[NonSerialized] MethodInfo mMethod;
-	[NonSerialized] MonoBehaviour mMethodTarget;
-
-	static MethodInfo FindMethod(Type type, string name)
-	{
-		for (Type t = type; t != null; t = t.BaseType)
-		{
-			foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-				if (m.Name == name && m.GetParameters().Length == 0) return m;
-		}
-		return null;
-	}
-
-	public bool Execute()
-	{
-		Callback call = Get();
-		if (call == null) return false;
-		call();
+		try { mMethod.Invoke(target, null); }
+		catch (TargetInvocationException ex) { ExceptionDispatchInfo.Capture(ex.InnerException ?? ex).Throw(); }
 		return true;
 	}
 
 	public override bool Equals(object obj)
 	{
-		if (obj == null) return !isValid;
-		if (obj is Callback)
-		{
-			Callback callback = (Callback)obj;
-			if (callback.Equals(mCachedCallback)) return true;
-			MonoBehaviour mb = callback.Target as MonoBehaviour;
-			return mb != null && ReferenceEquals(target, mb) && methodName == callback.Method.Name;
-		}
 		EventDelegate del = obj as EventDelegate;
-		if (del == null) return false;
-		if (mRawDelegate || del.mRawDelegate) return mRawDelegate == del.mRawDelegate && Equals(mCachedCallback, del.mCachedCallback);
-		return ReferenceEquals(target, del.target) && methodName == del.methodName;
+		return del != null && ReferenceEquals(target, del.target) && methodName == del.methodName;
 	}
 
 	public override int GetHashCode() { return 0; }
 
-	public override string ToString()
-	{
-		if (mRawDelegate) return mCachedCallback != null ? mCachedCallback.Method.Name : "[delegate]";
-		if (target == null) return null;
-		return target.GetType() + "/" + methodName;
-	}
-
+	/// Runs each delegate of the list, logging what one throws; a one-shot delegate is removed
+	/// after it runs, and a delegate may change the list while it runs.
 	public static void Execute(List<EventDelegate> list)
 	{
 		if (list == null) return;
@@ -178,64 +98,10 @@ public class EventDelegate
 		return false;
 	}
 
-	public static EventDelegate Set(List<EventDelegate> list, Callback callback)
-	{
-		if (list == null) return null;
-		EventDelegate del = new EventDelegate(callback);
-		list.Clear();
-		list.Add(del);
-		return del;
-	}
-
 	public static void Set(List<EventDelegate> list, EventDelegate del)
 	{
 		if (list == null) return;
 		list.Clear();
 		list.Add(del);
-	}
-
-	public static EventDelegate Add(List<EventDelegate> list, Callback callback) { return Add(list, callback, false); }
-
-	public static EventDelegate Add(List<EventDelegate> list, Callback callback, bool oneShot)
-	{
-		if (list == null) return null;
-		foreach (EventDelegate d in list)
-			if (d != null && d.Equals(callback)) return d;
-		EventDelegate del = new EventDelegate(callback);
-		del.oneShot = oneShot;
-		list.Add(del);
-		return del;
-	}
-
-	public static void Add(List<EventDelegate> list, EventDelegate ev) { Add(list, ev, ev != null && ev.oneShot); }
-
-	public static void Add(List<EventDelegate> list, EventDelegate ev, bool oneShot)
-	{
-		if (list == null || ev == null) return;
-		foreach (EventDelegate d in list)
-			if (d != null && d.Equals(ev)) return;
-		EventDelegate copy = new EventDelegate();
-		copy.target = ev.target;
-		copy.methodName = ev.methodName;
-		copy.mCachedCallback = ev.mCachedCallback;
-		copy.mRawDelegate = ev.mRawDelegate;
-		copy.oneShot = oneShot;
-		list.Add(copy);
-	}
-
-	public static bool Remove(List<EventDelegate> list, Callback callback)
-	{
-		if (list == null) return false;
-		for (int i = 0; i < list.Count; ++i)
-			if (list[i] != null && list[i].Equals(callback)) { list.RemoveAt(i); return true; }
-		return false;
-	}
-
-	public static bool Remove(List<EventDelegate> list, EventDelegate ev)
-	{
-		if (list == null) return false;
-		for (int i = 0; i < list.Count; ++i)
-			if (list[i] != null && list[i].Equals(ev)) { list.RemoveAt(i); return true; }
-		return false;
 	}
 }

@@ -21,32 +21,18 @@ public static class UIConsoleCommands
 		string path = string.Join(" ", args);
 		GameObject target = Host.FindByPath(path);
 		if (target == null || !target.activeInHierarchy) { Host.Print("no active object " + path); return; }
-		string result = Click(target);
-		Host.Print(result);
+		Host.Print(Click(target));
 	}
 
 	/// Clicks target as NGUI's camera would: the topmost collider over its position gets OnClick.
 	/// Returns "tapped <path>", "blocked by <path>" or "not clickable <path>".
-	public static string Click(GameObject target)
+	static string Click(GameObject target)
 	{
 		Collider own = target.GetComponent<Collider>();
 		if (own != null && !own.enabled) return "not clickable " + NGUITools.GetHierarchy(target);
 
 		GameObject hit = FindHit(target);
-		GameObject prevHover = UICamera.hoveredObject;
-		UICamera prevCurrent = UICamera.current;
-		UICamera.current = UICamera.first;
-		UICamera.currentCamera = UICamera.current != null ? UICamera.current.cachedCamera : null;
-		UICamera.hoveredObject = hit;
-		UICamera.currentTouchID = -1;
-		UICamera.lastEventPosition = target.transform.position;
-		try { hit.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver); }
-		finally
-		{
-			UICamera.current = prevCurrent;
-			UICamera.currentTouchID = -100;
-			UICamera.hoveredObject = prevHover;
-		}
+		hit.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
 		string hitPath = NGUITools.GetHierarchy(hit);
 		return hit == target ? "tapped " + hitPath : "blocked by " + hitPath;
 	}
@@ -54,7 +40,7 @@ public static class UIConsoleCommands
 	/// The object a click at target's position reaches: every active, enabled box collider whose
 	/// box covers the point (x and y) competes with target; highest panel depth, then widget depth,
 	/// then the latest in scene order wins. Target itself, when it has no collider, wins ties.
-	public static GameObject FindHit(GameObject target)
+	static GameObject FindHit(GameObject target)
 	{
 		Vector3 p = target.transform.position;
 		GameObject best = null;
@@ -108,7 +94,7 @@ public static class UIConsoleCommands
 		return w != null ? w.depth : 0;
 	}
 
-	public static string Describe(GameObject go)
+	static string Describe(GameObject go)
 	{
 		List<string> parts = new List<string>();
 		UILabel label = go.GetComponent<UILabel>();

@@ -2,38 +2,19 @@
 // screen size from UNITY_SCREEN_WIDTH / UNITY_SCREEN_HEIGHT, default 1280x720).
 using System;
 using System.Runtime.InteropServices;
-using System.Security.Cryptography;
-using System.Text;
 
 namespace UnityEngine.Rendering
 {
-	public enum GraphicsDeviceType
-	{
-		Direct3D11 = 2, Null = 4, OpenGLES2 = 8, OpenGLES3 = 11, Metal = 16, OpenGLCore = 17, Direct3D12 = 18, Vulkan = 21
-	}
+	public enum GraphicsDeviceType { Null = 4 }
 }
 
 namespace UnityEngine
 {
 	public static class SystemInfo
 	{
-		public const string unsupportedIdentifier = "n/a";
-
 		public static string deviceModel { get { return "Stand-in host"; } }
 		public static string deviceName { get { return Environment.MachineName; } }
 		public static string operatingSystem { get { return RuntimeInformation.OSDescription; } }
-		public static int systemMemorySize { get { return (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024)); } }
-
-		// Stable for this machine and user, as Unity's is for a device.
-		public static string deviceUniqueIdentifier
-		{
-			get
-			{
-				byte[] hash = SHA1.HashData(Encoding.UTF8.GetBytes(Environment.MachineName + "/" + Environment.UserName));
-				return Convert.ToHexString(hash).ToLowerInvariant();
-			}
-		}
-
 		public static Rendering.GraphicsDeviceType graphicsDeviceType { get { return Rendering.GraphicsDeviceType.Null; } }
 		public static int graphicsDeviceID { get { return 0; } }
 		public static string graphicsDeviceName { get { return "Null Device (stand-in host)"; } }
@@ -52,6 +33,5 @@ namespace UnityEngine
 		}
 		public static int width { get { return FromEnv("UNITY_SCREEN_WIDTH", 1280); } }
 		public static int height { get { return FromEnv("UNITY_SCREEN_HEIGHT", 720); } }
-		public static float dpi { get { return 160f; } }
 	}
 }

@@ -1,0 +1,7 @@
+namespace Delta.Protocol
+{
+	public class GetEventListRes
+	{
+		public Event[] EventList;
+	}
+}

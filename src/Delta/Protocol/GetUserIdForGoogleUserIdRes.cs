@@ -1,0 +1,7 @@
+namespace Delta.Protocol
+{
+	public class GetUserIdForGoogleUserIdRes
+	{
+		public string UID;
+	}
+}

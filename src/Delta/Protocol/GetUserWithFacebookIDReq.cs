@@ -1,0 +1,8 @@
+namespace Delta.Protocol
+{
+	[ServerType(ServerTypeAttribute.Type.Login)]
+	public class GetUserWithFacebookIDReq
+	{
+		public string fbid;
+	}
+}

@@ -1,0 +1,8 @@
+namespace Delta.Protocol
+{
+	public class PatchInfo
+	{
+		public string URL;
+		public int Ver;
+	}
+}

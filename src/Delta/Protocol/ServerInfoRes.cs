@@ -1,0 +1,8 @@
+namespace Delta.Protocol
+{
+	public class ServerInfoRes
+	{
+		public int IsReview;
+		public string LoginServerAddr;
+	}
+}

@@ -1,0 +1,18 @@
+namespace Table
+{
+	/// <summary>
+	/// 보석으로 사는 스태미나 충전 상품.
+	/// </summary>
+	public class delta_T_StaminaCharge : DeltaTable<delta_T_StaminaCharge.Data>
+	{
+		public class Data
+		{
+			public uint Idx;
+			public int ChargeValue;
+			public int PriceCash;
+			public int AddBonusRate;	// 만분율
+		}
+
+		protected override uint KeyOf(Data row) { return row.Idx; }
+	}
+}
