@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using Delta.Protocol;
 using UnityEngine;
 
 /// <summary>
@@ -39,5 +41,27 @@ public static class GlobalFunction
 	public static void SetLabelToSecondTime_TwoTimes(UILabel label, uint seconds)
 	{
 		Util_NGUI.Label_SetText(label, TimeToString2Times(seconds));
+	}
+
+	// 업적을 달성하면 로비의 업적 아이콘에 NEW 를 띄웁니다.
+	public static void OnRecvAchievementComplete(List<AchievementBriefInfo> achievements)
+	{
+		if (achievements != null && achievements.Count > 0)
+		{
+			kSingleton<LobbyNewActiveDataManager>.Instance.AddLobbyNewActiveData(LobbyNewActiveDataManager.eLobbyIconType.Lobby_Achievement);
+		}
+	}
+
+	// 달성한 업적을 한 줄씩 알립니다.
+	public static void ShowContentPopup_Achievement(IList<AchievementBriefInfo> achievements)
+	{
+		if (achievements == null || achievements.Count == 0) return;
+
+		List<string> lines = new List<string>();
+		foreach (AchievementBriefInfo achievement in achievements)
+		{
+			lines.Add(kSingletonPersistent<TableManager>.Instance.GetLanguageString(29016, achievement.tiAchievement, achievement.Step));
+		}
+		UI_ContentPopup.sShowContentPopup(string.Join("\n", lines), UI_ContentPopup.eContentType.Type_Achievement);
 	}
 }

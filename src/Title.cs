@@ -47,9 +47,9 @@ public partial class Title : MonoBehaviour
     /// authentication, where the callback is never called.
     /// </summary>
     private IEnumerator AuthenticateCoroutine(Action<bool> callback) {
-        // The watchdog is never stopped, so its error popup opens three minutes after entry even
-        // when the sequence finished long before.
-        this.StartCoroutine(this.TimeOutCoroutine());
+        // The watchdog is stopped when the sequence finishes, so its error popup opens only when the
+        // sequence has not finished within three minutes.
+        Coroutine timeOut = this.StartCoroutine(this.TimeOutCoroutine());
 
         const string lang_key_systemlanguage = "systemlanguage";
 
@@ -321,6 +321,7 @@ public partial class Title : MonoBehaviour
 
         // isLoggedIn here is the game-server result when the login server accepted, and false
         // otherwise.
+        this.StopCoroutine(timeOut);
         ActionExtensions.InvokeWithNullCheck<bool>(callback, isLoggedIn);
     }
 

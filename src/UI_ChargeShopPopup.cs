@@ -546,6 +546,15 @@ public class UI_ChargeShopPopup : MonoBehaviour {
             }
         }
 
+        // 럭키박스는 패키지 리스트에 들어간다.
+        component = ResourcesManager.Instantiate(luckyBoxPrefabName);
+        packageChargeShopItem = (component != null) ? component.GetComponent<UI_ChargeShopItem>() : null;
+        if (SetRootTransform(packageChargeShopItem, GetRootTransform(eChargeShopList.LuckyBox)))
+        {
+            packageChargeShopItem.SetItem(0, eChargeShopList.LuckyBox);
+            packageChargeShopItem.SetBuyButtonEvent(this, "OnBuyShopItem");
+        }
+
         isLoadPackage = true;
     }
 
@@ -1665,6 +1674,8 @@ public class UI_ChargeShopPopup : MonoBehaviour {
                 isEnabled = eventdDataBase.IsEnabled();
             }
         }        
+
+        UnityHelper.SetActive(discountPanel, isEnabled);
     }
 
     private delegate void OnRecv(string response);

@@ -171,7 +171,7 @@ public class UI_GachaResultPopup : MonoBehaviour
 			gachaFishObjectAnimator = treasureBox.gameObject.GetComponent<Animator>();
 			gachaFishObject.SetActive(false);
 
-			DirectCallEvent[] directCallEvents = gachaFishObject.GetComponentsInChildren<DirectCallEvent>();
+			DirectCallEvent[] directCallEvents = gachaFishObject.GetComponentsInChildren<DirectCallEvent>(true);
 			for ( int i = 0; i < directCallEvents.Length; ++i )
 			{
 				directCallEvents[i].onGachaFishAnimationEnd += OnFinishGachaFishAnimation;

@@ -3,11 +3,16 @@ using UnityEngine;
 
 public static partial class Scenes
 {
-	public const string First = "Title";
+	public const string First = SceneSplashImage.SceneName;
 
 	public static void RegisterAll()
 	{
 		Host.RegisterScene("Title", BuildTitle);
+		Host.RegisterScene("Lobby", BuildLobby);
+		Host.RegisterScene("Loading", BuildLoading);
+		Host.RegisterScene("GamePlay", BuildGamePlay);
+		Host.RegisterScene(SceneSplashImage.SceneName, BuildSplashImage);
+		Host.RegisterScene(UI_LoadingCloud.LobbyLoadingScene, BuildLoadingGotoLobby);
 	}
 
 	/// <summary>A new object under parent (or at the root) with the given components.</summary>
@@ -31,10 +36,5 @@ public static partial class Scenes
 		ui.orthographicSize = 1f;
 		rootObject.transform.localScale = Vector3.one * (2f / Screen.height);
 		return rootObject.GetComponent<UIRoot>();
-	}
-
-	static void BuildTitle()
-	{
-		BuildUIRoot();
 	}
 }

@@ -70,8 +70,6 @@ public class EventDelegate
 
 	public override int GetHashCode() { return 0; }
 
-	/// Runs each delegate of the list, logging what one throws; a one-shot delegate is removed
-	/// after it runs, and a delegate may change the list while it runs.
 	public static void Execute(List<EventDelegate> list)
 	{
 		if (list == null) return;

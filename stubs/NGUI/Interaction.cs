@@ -2,9 +2,8 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-public class UICamera : MonoBehaviour
-{
-}
+// Marks the UI camera; the console's tap command stands in for its clicks.
+public class UICamera : MonoBehaviour { }
 
 public class UIButton : MonoBehaviour
 {
@@ -12,7 +11,7 @@ public class UIButton : MonoBehaviour
 
 	public List<EventDelegate> onClick = new List<EventDelegate>();
 
-	/// Clicks run only while enabled; like NGUI, the collider (when there is one) carries the state.
+	// Clicks run only while enabled; like NGUI, the collider (when there is one) carries the state.
 	public bool isEnabled
 	{
 		get
@@ -64,7 +63,7 @@ public class UIToggle : MonoBehaviour
 	void OnEnable() { if (!list.Contains(this)) list.Add(this); }
 	void OnDisable() { list.Remove(this); }
 
-	/// Like NGUI: Start applies startsActive through Set, so onChange runs once here.
+	// Like NGUI: Start applies startsActive through Set, so onChange runs once here.
 	void Start()
 	{
 		if (mStarted) return;
@@ -79,8 +78,6 @@ public class UIToggle : MonoBehaviour
 		if (enabled && (c == null || c.enabled)) value = !value;
 	}
 
-	/// Turning on a toggle of a group turns the group's others off; onChange runs unless it is
-	/// already running for another toggle.
 	public void Set(bool state, bool notify = true)
 	{
 		if (!mStarted)
@@ -119,7 +116,6 @@ public class UIProgressBar : MonoBehaviour
 
 	[SerializeField] protected float mValue = 1f;
 
-	/// Kept between 0 and 1; a change runs onChange while the bar is active.
 	public float value
 	{
 		get { return mValue; }
@@ -147,7 +143,6 @@ public class UIInput : MonoBehaviour
 
 	[SerializeField] protected string mValue;
 
-	/// Shown on the label (the default text while empty); a change runs onChange.
 	public string value
 	{
 		get { return mValue ?? ""; }

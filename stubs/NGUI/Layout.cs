@@ -14,7 +14,7 @@ public class UIGrid : MonoBehaviour
 	public float cellHeight = 200f;
 	public bool hideInactive = true;
 
-	/// The grid lays out once and turns itself off; enabling it again lays out again.
+	// The grid lays out once and turns itself off; enabling it again lays out again.
 	void Start() { Reposition(); enabled = false; }
 	void Update() { Reposition(); enabled = false; }
 
@@ -65,7 +65,6 @@ public class UIScrollView : MonoBehaviour
 		mStartClipOffset = panel != null ? panel.clipOffset : Vector2.zero;
 	}
 
-	/// The content's bounds in this object's space, from the active widgets under it (min, max).
 	bool GetContentBounds(out Vector3 min, out Vector3 max)
 	{
 		min = max = Vector3.zero;
@@ -83,8 +82,6 @@ public class UIScrollView : MonoBehaviour
 		return any;
 	}
 
-	/// Moves the content so that x (0 = left edge, 1 = right) and y (0 = top, 1 = bottom) are in
-	/// view, along the axes the movement allows. There are no scroll bars to update.
 	public void SetDragAmount(float x, float y, bool updateScrollbars)
 	{
 		if (panel == null) return;
@@ -106,7 +103,7 @@ public class UIScrollView : MonoBehaviour
 		Move(new Vector3(movement == Movement.Horizontal ? clip.x - ox : 0f, movement == Movement.Vertical ? clip.y - oy : 0f, 0f));
 	}
 
-	/// Like NGUI: the panel's object moves and its clip offset moves the other way.
+	// Like NGUI: the panel's object moves and its clip offset moves the other way.
 	void Move(Vector3 relative)
 	{
 		RememberStart();
@@ -118,7 +115,6 @@ public class UIScrollView : MonoBehaviour
 		}
 	}
 
-	/// Puts the content back to its start: its top-left at the view's top-left.
 	public void ResetPosition()
 	{
 		if (!NGUITools.GetActive(this)) return;

@@ -3,7 +3,7 @@ using UnityEngine;
 
 public static class NGUIMath
 {
-	/// Like NGUI: the object moves to where myCam sees the viewport point at which worldCam sees worldPos.
+	// Like NGUI: the object moves to where myCam sees the viewport point at which worldCam sees worldPos.
 	public static void OverlayPosition(this Transform trans, Vector3 worldPos, Camera worldCam, Camera myCam)
 	{
 		worldPos = worldCam.WorldToViewportPoint(worldPos);

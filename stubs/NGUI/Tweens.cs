@@ -17,8 +17,6 @@ public abstract class UITweener : MonoBehaviour
 
 	protected virtual void Start() { Update(); }
 
-	/// Waits out the delay, then advances over the duration; at the end the tween samples its
-	/// final value, turns itself off and runs onFinished.
 	protected void Update()
 	{
 		float delta = Time.unscaledDeltaTime;

@@ -24,8 +24,6 @@ public static class UIConsoleCommands
 		Host.Print(Click(target));
 	}
 
-	/// Clicks target as NGUI's camera would: the topmost collider over its position gets OnClick.
-	/// Returns "tapped <path>", "blocked by <path>" or "not clickable <path>".
 	static string Click(GameObject target)
 	{
 		Collider own = target.GetComponent<Collider>();
@@ -37,9 +35,9 @@ public static class UIConsoleCommands
 		return hit == target ? "tapped " + hitPath : "blocked by " + hitPath;
 	}
 
-	/// The object a click at target's position reaches: every active, enabled box collider whose
-	/// box covers the point (x and y) competes with target; highest panel depth, then widget depth,
-	/// then the latest in scene order wins. Target itself, when it has no collider, wins ties.
+	// The object a click at target's position reaches: every active, enabled box collider whose
+	// box covers the point (x and y) competes with target; highest panel depth, then widget depth,
+	// then the latest in scene order wins. Target itself, when it has no collider, wins ties.
 	static GameObject FindHit(GameObject target)
 	{
 		Vector3 p = target.transform.position;

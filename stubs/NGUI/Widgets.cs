@@ -15,7 +15,7 @@ public class UIWidget : UIRect
 
 	public override float alpha { get { return color.a; } set { color.a = value; } }
 
-	/// Corners in the widget's own space (centre pivot): bottom-left, top-left, top-right, bottom-right.
+	// Corners in the widget's own space (centre pivot): bottom-left, top-left, top-right, bottom-right.
 	public Vector3[] localCorners
 	{
 		get
@@ -59,7 +59,6 @@ public class UIPanel : UIRect
 
 	public override float alpha { get { return mAlpha; } set { mAlpha = Mathf.Clamp01(value); } }
 
-	/// The clip region in the panel's space with the offset applied; without clipping, the screen.
 	public Vector4 finalClipRegion
 	{
 		get
@@ -74,8 +73,8 @@ public class UIPanel : UIRect
 	}
 }
 
-/// Like NGUI's flexible root: the root is scaled so that the screen height, kept between
-/// minimumHeight and maximumHeight, spans 2 world units.
+// Like NGUI's flexible root: the root is scaled so that the screen height, kept between
+// minimumHeight and maximumHeight, spans 2 world units.
 public class UIRoot : MonoBehaviour
 {
 	public int minimumHeight = 320;

@@ -45,7 +45,6 @@ namespace UnityEngine
 		public bool isPlaying { get { return playing; } }
 		public float time { get { return position; } }
 
-		// Restarts a playing clip; a disabled source does not play.
 		public void Play()
 		{
 			if (!isActiveAndEnabled)

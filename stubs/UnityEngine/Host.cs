@@ -271,13 +271,14 @@ namespace UnityEngine
 		public static void RegisterCommand(string name, string help, Action<string[]> handler) { commands[name] = (help, handler); }
 		public static void AddDescriber(Func<GameObject, string> describer) { describers.Add(describer); }
 
-		/// <summary>An active object by its full path, or else by a path suffix or name.</summary>
+		/// <summary>An active object by its full path, or else by a path suffix or name; the newest
+		/// when several match.</summary>
 		public static GameObject FindByPath(string path)
 		{
 			path = path.Trim().Trim('"').TrimStart('/');
 			var live = objects.Where(o => !o.destroyed && o.activeInHierarchy).ToArray();
-			return live.FirstOrDefault(o => o.transform.GetPath() == path)
-				?? live.FirstOrDefault(o => o.transform.GetPath().EndsWith("/" + path));
+			return live.LastOrDefault(o => o.transform.GetPath() == path)
+				?? live.LastOrDefault(o => o.transform.GetPath().EndsWith("/" + path));
 		}
 
 		static void Show(GameObject go, int depth)

@@ -90,7 +90,6 @@ namespace UnityEngine
 			return new Quaternion(axis.x * s, axis.y * s, axis.z * s, (float)Math.Cos(h));
 		}
 
-		// Unity applies the Euler angles around z, then x, then y.
 		public static Quaternion Euler(float x, float y, float z)
 		{
 			return AngleAxis(y, Vector3.up) * AngleAxis(x, Vector3.right) * AngleAxis(z, Vector3.forward);
@@ -137,7 +136,6 @@ namespace UnityEngine
 			return FromBasis(r, u, f);
 		}
 
-		// Rotation whose matrix has the columns r, u, f.
 		static Quaternion FromBasis(Vector3 r, Vector3 u, Vector3 f)
 		{
 			float m00 = r.x, m01 = u.x, m02 = f.x, m10 = r.y, m11 = u.y, m12 = f.y, m20 = r.z, m21 = u.z, m22 = f.z;
@@ -166,7 +164,6 @@ namespace UnityEngine
 			return q.normalized;
 		}
 
-		// Shortest rotation taking the unit vector a onto the unit vector b.
 		static Quaternion FromTo(Vector3 a, Vector3 b)
 		{
 			float d = Vector3.Dot(a, b);
@@ -237,7 +234,7 @@ namespace UnityEngine
 			return p.x >= lo.x && p.x <= hi.x && p.y >= lo.y && p.y <= hi.y && p.z >= lo.z && p.z <= hi.z;
 		}
 
-		// Slab test. As in Unity, the distance is negative when the ray starts inside the box.
+		// As in Unity, the distance is negative when the ray starts inside the box.
 		public bool IntersectRay(Ray ray, out float distance)
 		{
 			distance = 0f;

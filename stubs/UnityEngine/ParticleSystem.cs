@@ -14,7 +14,6 @@ namespace UnityEngine
 
 		public bool isPlaying { get { return playing; } }
 
-		// This system, then the ones below it in the hierarchy when withChildren.
 		List<ParticleSystem> Systems(bool withChildren)
 		{
 			var list = new List<ParticleSystem> { this };

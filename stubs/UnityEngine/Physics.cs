@@ -33,7 +33,7 @@ namespace UnityEngine
 			Vector3 s = transform.lossyScale, oc = ray.origin - WorldCenter(center);
 			float r = radius * Math.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z)));
 			float b = Vector3.Dot(oc, ray.direction), cc = Vector3.Dot(oc, oc) - r * r;
-			if (cc <= 0f) return false; // the ray starts inside the sphere
+			if (cc <= 0f) return false;
 			float disc = b * b - cc;
 			return disc >= 0f && -b - (float)Math.Sqrt(disc) >= 0f;
 		}
@@ -73,8 +73,7 @@ namespace UnityEngine
 
 	public static class Physics
 	{
-		// Hits in the order the colliders are found (Unity does not sort them either); objects on
-		// the Ignore Raycast layer (2) are skipped.
+		// Unsorted hits, as in Unity; the Ignore Raycast layer (2) is skipped.
 		public static RaycastHit[] RaycastAll(Ray ray)
 		{
 			var hits = new List<RaycastHit>();

@@ -90,7 +90,6 @@ namespace UnityEngine
 
 	internal static class WebText
 	{
-		// "Not Found" for 404: the words of the status code's name.
 		internal static string StatusText(long code)
 		{
 			if (code < 100 || code > 999 || !Enum.IsDefined(typeof(HttpStatusCode), (int)code)) return "Unknown HTTP Error";
@@ -154,6 +153,8 @@ namespace UnityEngine.Networking
 
 		public DownloadHandler downloadHandler { get; set; }
 		public UploadHandler uploadHandler { get; set; }
+		readonly Dictionary<string, string> headers = new Dictionary<string, string>();
+		public void SetRequestHeader(string name, string value) { headers[name] = value; }
 
 		public bool isDone { get { return done; } }
 		public Result result { get { return done ? resultValue : Result.InProgress; } }
@@ -171,7 +172,6 @@ namespace UnityEngine.Networking
 			return op;
 		}
 
-		// Aborts a request still running.
 		public void Dispose()
 		{
 			if (!sent || done) return;
@@ -200,6 +200,7 @@ namespace UnityEngine.Networking
 		{
 			using (var message = new HttpRequestMessage(new HttpMethod(method), HostMap.Resolve(url)))
 			{
+				foreach (var h in headers) message.Headers.TryAddWithoutValidation(h.Key, h.Value);
 				byte[] body = uploadHandler?.data;
 				if (body != null)
 				{
@@ -241,7 +242,6 @@ namespace UnityEngine.Networking
 		public override bool isDone { get { return webRequest.isDone; } }
 		public override float progress { get { return webRequest.isDone ? 1f : Math.Max(0f, webRequest.downloadProgress); } }
 
-		// `completed` is raised on the main thread, at the end of the frame in which the request ends.
 		internal void WatchForCompletion()
 		{
 			Host.AtEndOfFrame(() =>

@@ -1,0 +1,8 @@
+namespace Delta.Protocol
+{
+	[ServerType(ServerTypeAttribute.Type.Game)]
+	public class GetUserInfoBriefReq
+	{
+		public string UID;
+	}
+}

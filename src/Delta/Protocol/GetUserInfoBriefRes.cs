@@ -1,0 +1,7 @@
+namespace Delta.Protocol
+{
+	public class GetUserInfoBriefRes
+	{
+		public UserInfoBrief Info;
+	}
+}

@@ -1,0 +1,7 @@
+namespace Delta.Protocol
+{
+	public class ItemInfoRes
+	{
+		public ItemBriefInfo[] ItemList;
+	}
+}

@@ -1,0 +1,7 @@
+namespace Delta.Protocol
+{
+	[ServerType(ServerTypeAttribute.Type.Game)]
+	public class UserAliveCheckReq
+	{
+	}
+}

@@ -1,0 +1,6 @@
+namespace Delta.Protocol
+{
+	public class UserAliveCheckRes
+	{
+	}
+}

@@ -1,0 +1,47 @@
+// Stand-in for the game's servers: their memory. Tests may read and change it between requests.
+using System;
+using System.Collections.Generic;
+
+namespace GameServer
+{
+	public class ServerState
+	{
+		public readonly Dictionary<string, Account> Accounts = new Dictionary<string, Account>();
+		public readonly List<EventInfo> Events = new List<EventInfo>();
+		public object LiveEvent;		// LiveEventInfo fields, sent at game login
+		public int MinClientVersion;	// a client bundle version (VerInfo.VC, ClientVersion) below it gets 702
+		public int PatchVersion = 1;	// 0: the login reply names no patch
+		public bool Review, AdsTest = true, CustomPayment, Sandbox, BragOut;
+		public long TimeOffset;			// seconds added to the clock
+		long lastUid = 100000;
+
+		public long Now { get { return DateTimeOffset.UtcNow.ToUnixTimeSeconds() + TimeOffset; } }
+		public long Today { get { return Now / 86400; } }
+
+		public Account CreateAccount()
+		{
+			var a = new Account { UID = (++lastUid).ToString() };
+			a.NickName = "Angler" + a.UID;
+			Accounts[a.UID] = a;
+			return a;
+		}
+	}
+
+	public class Account
+	{
+		public string UID, NickName, ProfileImgUrl = "", LoginKey, GoogleUserId, Email, FacebookId, AdTag;
+		public int Level = 1, VipLevel, VipExp, Cash = 50, Gold = 3000, EcoPoint, Stamina = 30, NormalKey, GoldKey, MailUpdateTime;
+		public long StaminaChargeUTime, LastSeen, FreeNormalOpen, FreeSpecialOpen;
+		public int AttendanceDay;
+		public long AttendanceDate = -1, AdDay;	// UTC day numbers: the last day attended, the day AdCounts counts
+		public readonly Dictionary<string, int> AdCounts = new Dictionary<string, int>();
+		public readonly Dictionary<string, long> AdOpen = new Dictionary<string, long>();
+		public readonly List<PackageRecord> Packages = new List<PackageRecord>();
+		public readonly List<ItemRecord> Items = new List<ItemRecord>();
+	}
+
+	// The client's PackageInfo, ItemBriefInfo and Event.
+	public class PackageRecord { public int tableIndex; public long StartUnixTime; public long? EndUnixTime; }
+	public class ItemRecord { public long UID; public int tiItem; public int Count; }
+	public class EventInfo { public int ID, Type, Value; public long StartUnixTime, EndUnixTime; }
+}

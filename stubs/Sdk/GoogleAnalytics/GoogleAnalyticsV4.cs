@@ -1,0 +1,21 @@
+// Stand-in for the Google Analytics v4 plugin: keeps the user id and whether a session started.
+using UnityEngine;
+
+public class GoogleAnalyticsV4
+{
+	public static readonly GoogleAnalyticsV4 instance = new GoogleAnalyticsV4();
+
+	public string userId;
+	public bool sessionStarted;
+
+	public void SetUserIDOverride(string userId)
+	{
+		this.userId = userId;
+	}
+
+	public void StartSession()
+	{
+		sessionStarted = true;
+		Debug.Log("[GoogleAnalyticsV4] session of " + userId);
+	}
+}

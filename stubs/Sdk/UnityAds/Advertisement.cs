@@ -1,0 +1,54 @@
+// Stand-in for Unity Ads (UnityEngine.Advertisements): every placement is ready once initialized,
+// and a shown video plays for a few frames, then reports Finished to its result callback.
+using System;
+
+namespace UnityEngine.Advertisements
+{
+	public enum ShowResult { Failed, Skipped, Finished }
+	public enum PlacementState { Ready, NotAvailable, Disabled, Waiting, NoFill }
+
+	public class ShowOptions
+	{
+		public string gamerSid;
+		public Action<ShowResult> resultCallback;
+	}
+
+	public static class Advertisement
+	{
+		const int playFrames = 3;
+
+		public static bool isInitialized { get; private set; }
+		public static bool testMode { get; private set; }
+
+		public static void Initialize(string gameId, bool testMode)
+		{
+			Advertisement.testMode = testMode;
+			isInitialized = true;
+		}
+
+		public static bool IsReady(string placementId)
+		{
+			return isInitialized;
+		}
+
+		public static PlacementState GetPlacementState(string placementId)
+		{
+			return isInitialized ? PlacementState.Ready : PlacementState.NotAvailable;
+		}
+
+		public static void Show(string placementId, ShowOptions options)
+		{
+			Debug.Log("[UnityAds] show " + placementId + " (gamerSid " + options?.gamerSid + ")");
+			Play(options, playFrames);
+		}
+
+		static void Play(ShowOptions options, int framesLeft)
+		{
+			Host.AtEndOfFrame(() =>
+			{
+				if (framesLeft > 0) Play(options, framesLeft - 1);
+				else options?.resultCallback?.Invoke(ShowResult.Finished);
+			});
+		}
+	}
+}
