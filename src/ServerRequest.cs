@@ -22,8 +22,9 @@ public class ServerRequest<TReq, TRes> where TReq : new() where TRes : new()
 
 	public TReq req = new TReq();
 	public TRes res = new TRes();
-	public bool openErrorMsgBoxWhenReqFailed;
-	public bool showLoadingCircle;
+	// 둘 다 기본으로 켜져 있고, 호출하는 쪽이 필요 없을 때 끕니다.
+	public bool openErrorMsgBoxWhenReqFailed = true;
+	public bool showLoadingCircle = true;
 
 	int returnCode = NoReply;
 

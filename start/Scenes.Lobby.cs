@@ -8,29 +8,21 @@ public static partial class Scenes
 	static void BuildLobby()
 	{
 		UIRoot root = BuildUIRoot();
-		GameObject mapCamera = Camera.main.gameObject;
-		mapCamera.transform.position = new Vector3(0f, 0f, -10f);
-
+		Camera.main.transform.position = new Vector3(0f, 0f, -10f);
 		GameObject go = Node("Lobby", root.transform);
 		go.SetActive(false);
 		Lobby lobby = go.AddComponent<Lobby>();
-		lobby.mapCamera = mapCamera.AddComponent<UI_WorldmapCameraInput>();
-		lobby.accountTopInfo = BuildTopInfo(go.transform);
-		lobby.lobbyScreen = BuildLobbyScreen(go.transform);
-		Button("LobbyButton", go.transform, lobby, "ReturnToLobby");
-		lobby.localPointManager = BuildPointsMap();
-		go.SetActive(true);
-	}
-
-	static UI_AccountTopInfo BuildTopInfo(Transform parent)
-	{
-		UI_AccountTopInfo top = Node("TopInfo", parent, typeof(UI_AccountTopInfo)).GetComponent<UI_AccountTopInfo>();
+		lobby.mapCamera = Camera.main.gameObject.AddComponent<UI_WorldmapCameraInput>();
+		UI_AccountTopInfo top = lobby.accountTopInfo = Node("TopInfo", go.transform, typeof(UI_AccountTopInfo)).GetComponent<UI_AccountTopInfo>();
 		top.cashLabel = Label("Cash", top.transform);
 		top.goldLabel = Label("Gold", top.transform);
 		top.ecoPointLabel = Label("EcoPoint", top.transform);
 		top.staminaLabel = Label("Stamina", top.transform);
 		top.staminaRechargeLabel = Label("Recharge", top.transform);
-		return top;
+		lobby.lobbyScreen = BuildLobbyScreen(go.transform);
+		Button("LobbyButton", go.transform, lobby, "ReturnToLobby");
+		lobby.localPointManager = BuildPointsMap();
+		go.SetActive(true);
 	}
 
 	static UILabel Label(string name, Transform parent)
@@ -38,7 +30,7 @@ public static partial class Scenes
 		return Node(name, parent, typeof(UILabel)).GetComponent<UILabel>();
 	}
 
-	// The lobby's icons are its direct children, each with its "new" badge.
+	// The icons are the lobby's direct children, each with its "new" badge.
 	static GameObject BuildLobbyScreen(Transform parent)
 	{
 		GameObject go = Node("UI_Lobby", parent);
@@ -47,10 +39,9 @@ public static partial class Scenes
 		foreach (string icon in new[] { "Mail", "Ranking", "Achievement", "Mission", "DailyMission", "MyBag", "Pond:OpenMyPond", "Catcher", "Tuning", "Contest", "NormalShop" })
 		{
 			string[] parts = icon.Split(':');
-			UIButton button = Button(parts[0], go.transform, ui, parts.Length > 1 ? parts[1] : "Open" + parts[0] + "Popup");
-			UI_LobbyIcon lobbyIcon = button.gameObject.AddComponent<UI_LobbyIcon>();
+			UI_LobbyIcon lobbyIcon = Button(parts[0], go.transform, ui, parts.Length > 1 ? parts[1] : "Open" + parts[0] + "Popup").gameObject.AddComponent<UI_LobbyIcon>();
 			lobbyIcon.lobbyIconType = (LobbyNewActiveDataManager.eLobbyIconType)System.Enum.Parse(typeof(LobbyNewActiveDataManager.eLobbyIconType), "Lobby_" + parts[0]);
-			lobbyIcon.newIcon = Node("New", button.transform);
+			lobbyIcon.newIcon = Node("New", lobbyIcon.transform);
 			lobbyIcon.newIcon.SetActive(false);
 		}
 		ui.contestButton = go.transform.Find("Contest").GetComponent<UIButton>();
@@ -65,44 +56,41 @@ public static partial class Scenes
 		Button("Attendance", go.transform, ui, "OpenAttendanceEventPopup");
 		Button("WorldMap", go.transform, ui, "OnReturnToWorldMap");
 		Button("NaverCafe", go.transform, ui, "OnNaverCafeButtonClicked");
-		SetPrivate(ui, "playGamesSignIn", Button("PlayGamesSignIn", go.transform, ui, "OnPlayGamesSignInButtonClicked").gameObject);
-		SetPrivate(ui, "playGamesAchievement", Button("PlayGamesAchievement", go.transform, ui, "OnPlayGamesAchievementClicked").gameObject);
-		SetPrivate(ui, "playGamesLeaderboard", Button("PlayGamesLeaderboard", go.transform, ui, "OnPlayGamesLeaderboardClicked").gameObject);
+		foreach (string name in new[] { "SignIn:OnPlayGamesSignInButtonClicked", "Achievement:OnPlayGamesAchievementClicked", "Leaderboard:OnPlayGamesLeaderboardClicked" })
+		{
+			string[] parts = name.Split(':');
+			// [SerializeField] private fields, as the scene file would set them.
+			typeof(UI_Lobby).GetField("playGames" + parts[0], BindingFlags.Instance | BindingFlags.NonPublic).SetValue(ui, Button("PlayGames" + parts[0], go.transform, ui, parts[1]).gameObject);
+		}
 		go.SetActive(true);
 		return go;
 	}
 
-	static void SetPrivate(object target, string field, object value)
-	{
-		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
-	}
-
-	// The fishing points of the selected local point, spread over the map in front of the camera;
-	// each has a collider for the camera's ray, its labels, its record holder's picture and a go button.
+	// The points of the selected local point spread in front of the camera, each with a collider for
+	// the camera's ray, its labels, its record holder's picture and a go button.
 	static UI_LocalPointManager BuildPointsMap()
 	{
 		GameObject map = Node("WorldMap", null);
 		map.SetActive(false);
-		UI_LocalPointManager manager = map.AddComponent<UI_LocalPointManager>();
 		var points = new System.Collections.Generic.List<UI_Point>();
 		foreach (Table.delta_T_Stage.Data stage in TableManager.SafeInstance.fishStage.GetValues())
 		{
-			GameObject go = Node("Point" + stage.Idx, map.transform, typeof(SphereCollider));
-			go.transform.position = new Vector3(-5f + 2f * points.Count, (points.Count % 2) * 2f - 1f, 0f);
-			UI_Point point = go.AddComponent<UI_Point>();
+			UI_Point point = Node("Point" + stage.Idx, map.transform, typeof(SphereCollider), typeof(UI_Point)).GetComponent<UI_Point>();
+			point.transform.position = new Vector3(-5f + 2f * points.Count, (points.Count % 2) * 2f - 1f, 0f);
 			point.pointTableId = (int)stage.Idx;
-			point.pointName = Label("Name", go.transform);
+			point.pointName = Label("Name", point.transform);
 			point.pointName.text = TableManager.Instance.GetLanguageString(stage.NameStringID);
-			point.unlockLevel = Label("UnlockLevel", go.transform);
-			point.fishLength = Label("FishLength", go.transform);
-			point.nicknameOverflow = Node("NickName", go.transform, typeof(UILabel), typeof(kUILabelOverflow)).GetComponent<kUILabelOverflow>();
+			point.unlockLevel = Label("UnlockLevel", point.transform);
+			point.fishLength = Label("FishLength", point.transform);
+			point.nicknameOverflow = Label("NickName", point.transform).gameObject.AddComponent<kUILabelOverflow>();
 			point.nicknameOverflow.label = point.nicknameOverflow.GetComponent<UILabel>();
-			point.newPoint = Node("New", go.transform);
-			point.topUserPic = Button("TopUserPic", go.transform, point, "OnClickedUserPic").gameObject.AddComponent<UI_UserPicture>();
+			point.newPoint = Node("New", point.transform);
+			point.topUserPic = Button("TopUserPic", point.transform, point, "OnClickedUserPic").gameObject.AddComponent<UI_UserPicture>();
 			point.topUserPic.picture = point.topUserPic.gameObject.AddComponent<UITexture>();
-			Button("Go", go.transform, point, "Goto_GamePlay");
+			Button("Go", point.transform, point, "Goto_GamePlay");
 			points.Add(point);
 		}
+		UI_LocalPointManager manager = map.AddComponent<UI_LocalPointManager>();
 		manager.points = points.ToArray();
 		map.SetActive(true);
 		return manager;
@@ -110,8 +98,7 @@ public static partial class Scenes
 
 	static void BuildLoading()
 	{
-		UIRoot root = BuildUIRoot();
-		GameObject go = Node("Loading", root.transform);
+		GameObject go = Node("Loading", BuildUIRoot().transform);
 		go.SetActive(false);
 		Loading loading = go.AddComponent<Loading>();
 		loading.loadingProgressBar = Node("Bar", go.transform, typeof(UIProgressBar)).GetComponent<UIProgressBar>();

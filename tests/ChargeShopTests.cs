@@ -27,6 +27,7 @@ public abstract class ShopTest : ServerTest
 	// The console's tap (the object renamed meanwhile so that its path is its own), then a frame.
 	protected static void Tap(Component target, bool step = true)
 	{
+		WaitWhileLoading();
 		GameObject go = target.gameObject;
 		string name = go.name;
 		go.name += "#" + ++taps;

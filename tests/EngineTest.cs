@@ -31,6 +31,12 @@ public abstract class EngineTest : IDisposable
 		Assert.True(Host.RunUntil(() => done, maxSeconds), "coroutine did not finish");
 	}
 
+	/// <summary>Steps frames while a request's loading circle covers the screen, as a player waits for it to go.</summary>
+	protected static void WaitWhileLoading(float maxSeconds = 300f)
+	{
+		Assert.True(Host.RunUntil(() => Host.FindByPath("UI_LoadingCircle(Clone)") == null, maxSeconds), "the loading circle stayed");
+	}
+
 	static IEnumerator Then(IEnumerator routine, Action then)
 	{
 		yield return routine;

@@ -53,6 +53,7 @@ public abstract class LobbySceneTest : ServerTest
 	{
 		var output = new StringWriter();
 		TextWriter console = System.Console.Out;
+		WaitWhileLoading();
 		System.Console.SetOut(output);
 		try { UIConsoleCommands.Register(); Host.Execute("tap " + path); }
 		finally { System.Console.SetOut(console); }

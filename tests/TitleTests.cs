@@ -53,6 +53,7 @@ public class TitleTests : ServerTest
 
 	static void Tap(string path)
 	{
+		WaitWhileLoading();
 		Host.Execute("tap " + path);
 		Host.Step();
 	}
@@ -125,6 +126,21 @@ public class TitleTests : ServerTest
 		Assert.Equal(account.UID, Global.accountPrefs.gameId);
 		Assert.Equal(accounts + 1, s.Accounts.Count);
 		lock (s) s.Events.Clear();
+	}
+
+	[Fact]
+	public void Watchdog_OpensItsBoxOnlyWhenTheSequenceHasNotFinishedInThreeMinutes()
+	{
+		StartTitle(NewAccount().UID);
+		TouchToStart();
+		Host.RunFor(181f, 1f);
+		Assert.False(Shows(100306));
+
+		// The Facebook suggestion left unanswered holds the sequence.
+		StartTitle("");
+		Wait(() => Shows(100001));
+		Host.RunFor(181f, 1f);
+		Assert.True(Shows(100306));
 	}
 
 	[Fact]

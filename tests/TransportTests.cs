@@ -7,18 +7,18 @@ using Xunit;
 public class TransportTests : ServerTest
 {
 	[Fact]
-	public void ServerRequest_AFailureShowsTheServersCodeOnlyWhenAsked()
+	public void ServerRequest_AFailureShowsTheServersCodeUnlessSwitchedOff()
 	{
 		LogIn();
 		Global.loginKey = "stale";
-		var quiet = new ServerRequest<GetPackageInfoReq, GetPackageInfoRes>();
+		var quiet = new ServerRequest<GetPackageInfoReq, GetPackageInfoRes> { openErrorMsgBoxWhenReqFailed = false };
 		RunCoroutine(quiet.Send());
 		Assert.Equal(502, quiet.GetReturnCode());
 		Assert.NotNull(quiet.res);
 		Assert.False(Shows(502));
 
-		var asking = new ServerRequest<GetPackageInfoReq, GetPackageInfoRes> { openErrorMsgBoxWhenReqFailed = true };
-		RunCoroutine(asking.Send());
+		var byDefault = new ServerRequest<GetPackageInfoReq, GetPackageInfoRes>();
+		RunCoroutine(byDefault.Send());
 		Host.Step();
 		Assert.True(Shows(502));
 	}

@@ -70,12 +70,13 @@ public class WorldmapTests : LobbySceneTest
 	public void Points_StayHiddenAboveTheLevelAndKeepTheDefaultWithoutAHolderProfile()
 	{
 		Server.BigFishRecords.Add(new BigFishRecord { Season = Global.account.userInfo.SeasonNum, LocalPoint = 1, Point = 1, Uid = "no-such-user", Size = 10f });
+		bool refused = false;
+		Application.logMessageReceived += (text, stack, type) => refused |= text.Contains("GetUserInfoBriefReq failed");
 		OpenLobby(true);
 		// Before the records arrive the picture opens nothing.
 		Point(1).OnClickedUserPic();
 		Assert.Equal(0, UI_PopupManager.sGetPopupCount());
-		Assert.True(Wait(() => Lobby.singletone.localPointManager.GetPoint((uint)Global.account.userInfo.SeasonNum, 1, 1) != null));
-		Host.RunFor(0.5f);
+		Assert.True(Wait(() => refused));
 		Assert.Equal("No record yet", Point(1).nicknameOverflow.label.text);
 
 		Point(2).gameObject.SetActive(true);
@@ -134,6 +135,8 @@ public class WorldmapTests : LobbySceneTest
 	public void Camera_LobbyScreenStoresThePoseAndTuningReadsTheInput()
 	{
 		OpenLobby(true);
+		// The pose is set once the lobby's requests are answered: the wait before a tap would move it.
+		WaitWhileLoading();
 		UI_WorldmapCameraInput input = UI_WorldmapCameraInput.current;
 		Transform camera = input.transform;
 		camera.position = new Vector3(3f, 0f, -10f);

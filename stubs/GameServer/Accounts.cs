@@ -69,15 +69,30 @@ namespace GameServer
 			if (a.LoginKey == null || a.LoginKey != (string)req["LoginKey"]) throw new Refusal(SessionExpired);
 			if ((int?)req["IsUpdateProfileImgUrl"] == 1) a.ProfileImgUrl = (string)req["ProfileImgUrl"] ?? "";
 			bool firstToday = a.AttendanceDate != State.Today;
+			EventInfo ev = State.AttendanceEvent != null && State.AttendanceEvent.StartUnixTime <= State.Now && State.Now < State.AttendanceEvent.EndUnixTime ? State.AttendanceEvent : null;
 			if (firstToday)
 			{
 				a.AttendanceDay = a.AttendanceDay % 7 + 1;
 				a.AttendanceDate = State.Today;
+				if (ev != null) a.EventAttendanceDay++;
+			}
+			var rewards = new System.Collections.Generic.List<RewardRecord>();
+			if (a.Created < State.MaintenanceEnd && a.MaintenanceRewarded != State.MaintenanceEnd)
+			{
+				a.MaintenanceRewarded = State.MaintenanceEnd;
+				rewards.AddRange(State.MaintenanceRewards);
+				foreach (RewardRecord r in rewards)
+				{
+					if (r.Type == 1) a.Gold += r.Count;
+					else if (r.Type == 2) a.Cash += r.Count;
+				}
 			}
 			return new
 			{
 				User = User(a), Season, SeasonSub = (int)(SeasonDay % SeasonLength / 7) + 1, SeasonDays = (int)(SeasonLength - SeasonDay % SeasonLength),
-				loginLiveEvent = State.LiveEvent, Attendance = new { Day = a.AttendanceDay, IsRewardToday = firstToday ? 1 : 0 }
+				loginLiveEvent = State.LiveEvent, Attendance = new { Day = a.AttendanceDay, IsRewardToday = firstToday ? 1 : 0 },
+				ServiceCheckRewardList = rewards,
+				AttendanceEvent = ev == null ? null : new { EventIdx = ev.ID, Day = a.EventAttendanceDay, IsRewardToday = firstToday ? 1 : 0, ev.StartUnixTime, ev.EndUnixTime }
 			};
 		}
 
@@ -93,12 +108,12 @@ namespace GameServer
 
 		object GetUserIdForGoogleUserIdReq()
 		{
-			return new { (Linked(a => a.GoogleUserId, (string)req["GoogleUserId"]) ?? throw new Refusal(AccountNotFound)).UID };
+			return new { UID = Linked(a => a.GoogleUserId, (string)req["GoogleUserId"])?.UID ?? "" };
 		}
 
 		object GetUserIdForEmailReq()
 		{
-			return new { (Linked(a => a.Email, (string)req["email"]) ?? throw new Refusal(AccountNotFound)).UID };
+			return new { UID = Linked(a => a.Email, (string)req["email"])?.UID ?? "" };
 		}
 
 		object SetUserGoogleUserIdReq()

@@ -9,6 +9,11 @@ namespace GameServer
 		public readonly Dictionary<string, Account> Accounts = new Dictionary<string, Account>();
 		public readonly List<EventInfo> Events = new List<EventInfo>();
 		public object LiveEvent;		// LiveEventInfo fields, sent at game login
+		// A service check (maintenance) that ended at MaintenanceEnd: accounts made before then get its
+		// rewards once, at their next game login. An attendance event counts its own days while it runs.
+		public readonly List<RewardRecord> MaintenanceRewards = new List<RewardRecord>();
+		public long MaintenanceEnd;
+		public EventInfo AttendanceEvent;
 		public int MinClientVersion;	// a client bundle version (VerInfo.VC, ClientVersion) below it gets 702
 		public int PatchVersion = 1;	// 0: the login reply names no patch
 		public bool Review, AdsTest = true, CustomPayment, Sandbox, BragOut;
@@ -20,7 +25,7 @@ namespace GameServer
 
 		public Account CreateAccount()
 		{
-			var a = new Account { UID = (++lastUid).ToString() };
+			var a = new Account { UID = (++lastUid).ToString(), Created = Now };
 			a.NickName = "Angler" + a.UID;
 			Accounts[a.UID] = a;
 			return a;
@@ -32,7 +37,8 @@ namespace GameServer
 		public string UID, NickName, ProfileImgUrl = "", LoginKey, GoogleUserId, Email, FacebookId, AdTag;
 		public int Level = 1, VipLevel, VipExp, Cash = 50, Gold = 3000, EcoPoint, Stamina = 30, NormalKey, GoldKey, MailUpdateTime;
 		public long StaminaChargeUTime, LastSeen, FreeNormalOpen, FreeSpecialOpen;
-		public int AttendanceDay;
+		public int AttendanceDay, EventAttendanceDay;
+		public long Created, MaintenanceRewarded;
 		public long AttendanceDate = -1, AdDay;	// UTC day numbers: the last day attended, the day AdCounts counts
 		public readonly Dictionary<string, int> AdCounts = new Dictionary<string, int>();
 		public readonly Dictionary<string, long> AdOpen = new Dictionary<string, long>();
@@ -43,5 +49,6 @@ namespace GameServer
 	// The client's PackageInfo, ItemBriefInfo and Event.
 	public class PackageRecord { public int tableIndex; public long StartUnixTime; public long? EndUnixTime; }
 	public class ItemRecord { public long UID; public int tiItem; public int Count; }
+	public class RewardRecord { public int Type, tiItem, Count; }	// Type: eMailType (1 gold, 2 gems)
 	public class EventInfo { public int ID, Type, Value; public long StartUnixTime, EndUnixTime; }
 }

@@ -241,7 +241,9 @@ namespace UnityEngine
 		/// <summary>Destroys everything and resets time, input, scenes and settings (for tests).</summary>
 		public static void Reset()
 		{
-			foreach (GameObject go in Roots()) DestroyNow(go);
+			// An OnDestroy may make objects (a persistent singleton asked for once more): they go too.
+			for (int pass = 0; pass < 10 && Roots().Length > 0; ++pass)
+				foreach (GameObject go in Roots()) DestroyNow(go);
 			objects.Clear(); allComponents.Clear(); constructing.Clear(); destroyQueue.Clear();
 			endOfFrame.Clear(); invokes.Clear(); sceneBuilders.Clear(); OpenedUrls.Clear();
 			Coroutines.Clear();

@@ -64,6 +64,11 @@ namespace UnityEngine
 			var touch = new Touch { fingerId = fingerId, phase = phase, position = position, tapCount = 1 };
 			if (i >= 0) { touch.deltaPosition = position - touchList[i].position; touchList[i] = touch; }
 			else touchList.Add(touch);
+			// As Unity's simulateMouseWithTouches: the first finger also drives the mouse.
+			if (fingerId != 0) return;
+			mouse = position;
+			if (phase == TouchPhase.Began) SetMouseButton(0, true);
+			else if (phase == TouchPhase.Ended || phase == TouchPhase.Canceled) SetMouseButton(0, false);
 		}
 		public static void PressKey(KeyCode key) { keysPending.Add(key); }
 
