@@ -32,6 +32,9 @@ public class Lobby : MonoBehaviour
 	void Start()
 	{
 		ShowPointsMap(inPointsMap);
+		// 채집 포인트와 튜닝 정보가 오면 UI_Lobby 가 NEW 표시를 갱신합니다 (우편 정보와 함께).
+		StartCoroutine(CatcherDataManager.kInstance.cSendCatcherInfo());
+		StartCoroutine(TuningDataManager.kInstance.cSendTuningInfo());
 		kSingletonPersistent<RankingDataManager>.Instance.SendRankingReward(false);
 		OpenPromotions();
 	}

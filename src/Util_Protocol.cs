@@ -61,7 +61,7 @@ public static class Util_Protocol
 
 		IEnumerator cSend(OnReciveDelegate onRecive)
 		{
-			var request = new ServerRequest<TReq, TRes>();
+			var request = new ServerRequest<TReq, TRes>() { openErrorMsgBoxWhenReqFailed = false };
 			request.req = ReqData;
 			yield return request.Send();
 

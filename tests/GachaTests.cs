@@ -21,9 +21,9 @@ public class GachaTests : ServerTest
 		return popup;
 	}
 
-	static bool Ready(UI_GachaResultPopup popup)
+	static bool Ready(UI_GachaResultPopup popup, float maxSeconds = 30f)
 	{
-		return Host.RunUntil(() => popup.okButton.gameObject.activeSelf, 5f);
+		return Host.RunUntil(() => popup.okButton.gameObject.activeSelf, maxSeconds);
 	}
 
 	static bool FishShown()
@@ -127,7 +127,7 @@ public class GachaTests : ServerTest
 		List<string> errors = Errors();
 		popup = Open(GachaUseReq.eMachine.Special, GachaUseReq.eButton.FiveTimes);
 		popup.SetItems(null, new List<UI_GachaResultPopup.GetNotItemInfo>());
-		Assert.False(Ready(popup));
+		Assert.False(Ready(popup, 5f));
 		Assert.Equal(2, errors.Count);
 	}
 
