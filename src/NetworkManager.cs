@@ -130,7 +130,7 @@ public class NetworkManager : MonoBehaviour
 	// 실패해도 우편 정보는 끝난 것으로 표시합니다 (로비의 NEW 표시 갱신이 기다리지 않게).
 	IEnumerator cSendMailState()
 	{
-		var protocol = new ServerRequest<MailStateReq, MailStateRes>();
+		var protocol = new ServerRequest<MailStateReq, MailStateRes> { openErrorMsgBoxWhenReqFailed = false, showLoadingCircle = false };
 		yield return protocol.Send();
 
 		LobbyNewActiveDataManager manager = kSingleton<LobbyNewActiveDataManager>.Instance;
@@ -152,7 +152,7 @@ public class NetworkManager : MonoBehaviour
 		{
 			yield return new WaitForSeconds(aliveCheckInterval);
 			if (!Global.Account.login) break;
-			yield return new ServerRequest<UserAliveCheckReq, UserAliveCheckRes>().Send();
+			yield return new ServerRequest<UserAliveCheckReq, UserAliveCheckRes> { openErrorMsgBoxWhenReqFailed = false, showLoadingCircle = false }.Send();
 		}
 		aliveCheck = null;
 	}

@@ -40,7 +40,7 @@ public class UserDataManager : kSingletonPersistent<UserDataManager>
 
 	IEnumerator Send(RequestData<string, UserInfoBrief> data)
 	{
-		ServerRequest<GetUserInfoBriefReq, GetUserInfoBriefRes> protocol = new ServerRequest<GetUserInfoBriefReq, GetUserInfoBriefRes>();
+		ServerRequest<GetUserInfoBriefReq, GetUserInfoBriefRes> protocol = new ServerRequest<GetUserInfoBriefReq, GetUserInfoBriefRes> { openErrorMsgBoxWhenReqFailed = false, showLoadingCircle = false };
 		protocol.req.UID = data.key;
 		yield return protocol.Send();
 

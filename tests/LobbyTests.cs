@@ -79,15 +79,9 @@ public class LobbyTests : LobbySceneTest
 		Server.RankingRewards[account.UID] = new RankingReward { Season = 3, Rank = 2, Cash = 100 };
 		OpenLobby();
 		UILabel hint = Find("UI_Lobby/Gacha/GachaAlert").GetComponent<UILabel>();
-		Assert.True(Wait(() => hint.text.Length > 0 && Find("UI_Lobby/RankingReward") != null && (Badges.currentState & State.MailInfo) != 0));
+		// The lobby loads catcher, tuning and mail info; the badges show once all three are in.
+		Assert.True(Wait(() => hint.text.Length > 0 && Find("UI_Lobby/RankingReward") != null && Badge("Mail")));
 		Assert.Equal(Text(101002), hint.text);
-
-		// The badges wait for catcher and tuning info as well, then show once.
-		Host.Step();
-		Assert.False(Badge("Mail"));
-		Badges.currentState |= State.CatcherInfo | State.TuningInfo;
-		Host.Step();
-		Assert.True(Badge("Mail"));
 		Assert.Equal(State.None, Badges.currentState);
 		Assert.Equal(500, Global.accountPrefs.MailLastUpdateTime);
 

@@ -219,16 +219,18 @@ namespace UnityEngine
 			Input.EndFrame();
 		}
 
-		/// <summary>Steps frames of dt until the condition holds or maxSeconds of game time pass;
-		/// sleeps a little between frames so that network replies can arrive.</summary>
+		/// <summary>Steps frames of dt until the condition holds or maxSeconds of game time pass.
+		/// While web requests are in flight it waits for their replies (up to ten real seconds)
+		/// before the next frame, so game time does not run ahead of the network.</summary>
 		public static bool RunUntil(Func<bool> condition, float maxSeconds = 30f, float dt = 1f / 30f)
 		{
 			float end = Time.time + maxSeconds;
 			while (!condition())
 			{
 				if (Time.time >= end) return false;
+				var waited = Stopwatch.StartNew();
+				while (Networking.UnityWebRequest.pending > 0 && waited.ElapsedMilliseconds < 10000) Thread.Sleep(1);
 				Step(dt);
-				Thread.Sleep(1);
 			}
 			return true;
 		}

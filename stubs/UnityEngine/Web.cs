@@ -155,6 +155,8 @@ namespace UnityEngine.Networking
 		public UploadHandler uploadHandler { get; set; }
 		readonly Dictionary<string, string> headers = new Dictionary<string, string>();
 		public void SetRequestHeader(string name, string value) { headers[name] = value; }
+		// Requests sent and not yet answered; the host's RunUntil waits for them before stepping.
+		internal static int pending;
 
 		public bool isDone { get { return done; } }
 		public Result result { get { return done ? resultValue : Result.InProgress; } }
@@ -166,6 +168,7 @@ namespace UnityEngine.Networking
 		{
 			if (sent) throw new InvalidOperationException("UnityWebRequest has already been sent and its properties can no longer be altered");
 			sent = true;
+			Interlocked.Increment(ref pending);
 			var op = new UnityWebRequestAsyncOperation(this);
 			Task.Run(RunAsync);
 			op.WatchForCompletion();
@@ -183,6 +186,7 @@ namespace UnityEngine.Networking
 		void Finish(Result r, string err)
 		{
 			if (Interlocked.Exchange(ref finishing, 1) == 1) return;
+			Interlocked.Decrement(ref pending);
 			resultValue = r;
 			errorValue = err;
 			downloadProgressValue = 1f;
