@@ -16,7 +16,7 @@ namespace GameServer
 		public EventInfo AttendanceEvent;
 		public int MinClientVersion;	// a client bundle version (VerInfo.VC, ClientVersion) below it gets 702
 		public int PatchVersion = 1;	// 0: the login reply names no patch
-		public bool Review, AdsTest = true, CustomPayment, Sandbox, BragOut;
+		public bool Review = Environment.GetEnvironmentVariable("GAME_SERVER_REVIEW") == "1", AdsTest = true, CustomPayment, Sandbox, BragOut;
 		public long TimeOffset;			// seconds added to the clock
 		long lastUid = 100000;
 
