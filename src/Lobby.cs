@@ -87,7 +87,7 @@ public class Lobby : MonoBehaviour
 	public void OpenMailPopup() { UI_PopupManager.sOpen("UI/UI_MailPopup"); }
 	public void OpenGachaPopup() { UI_PopupManager.sOpen("UI/UI_GachaPopup"); }
 	public void OpenNormalShopPopup() { UI_PopupManager.sOpen("UI/UI_NormalShopPopup"); }
-	public void OpenMyBagPopup() { UI_PopupManager.sOpen("UI/UI_MyBagPopup"); }
+	public void OpenMyBagPopup() { UI_PopupManager.sOpen("UI/UI_MyBagPopup").GetComponentInChildren<UI_BagTuningSlot>().OpenBagTuningSlot(); }
 	public void OpenCatcherListPopup() { UI_PopupManager.sOpen("UI/UI_CatcherListPopup"); }
 	public void OpenTuningPopup() { UI_PopupManager.sOpen("UI/UI_TuningPopup"); }
 	public void OpenDailyEventPopup() { UI_PopupManager.sOpen("UI/UI_DailyEventPopup"); }

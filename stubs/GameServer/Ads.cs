@@ -7,9 +7,9 @@ namespace GameServer
 	public partial class GameServerHost
 	{
 		public const long AdCooldown = 600;
-		// GetAdUserTagReq.eType 1 to 7, then the gacha's free ad draw.
-		public static readonly string[] AdTypes = { "", "CashCharge", "GoldCharge", "StaminaCharge", "EcoCharge", "TreasureBoxOpen", "Cacher_Open", "LandingRetry", "GachaAdFree" };
-		static readonly int[] adCaps = { 0, 10, 15, 5, 15, 10, 10, 10, 5 };
+		// GetAdUserTagReq.eType 1 to 7; TreasureBoxOpen is the gacha's ad-free draw.
+		public static readonly string[] AdTypes = { "", "CashCharge", "GoldCharge", "StaminaCharge", "EcoCharge", "TreasureBoxOpen", "Cacher_Open", "LandingRetry" };
+		static readonly int[] adCaps = { 0, 10, 15, 5, 15, 10, 10, 10 };
 
 		static bool Timed(int type)
 		{
@@ -67,7 +67,7 @@ namespace GameServer
 		{
 			Account a = Player();
 			int type = (int?)req["Type"] ?? 0;
-			if (type >= 8 || !AdReady(a, type)) throw new Refusal(BadRequest);
+			if (!AdReady(a, type)) throw new Refusal(BadRequest);
 			a.AdTag = a.UID + "-" + AdTypes[type] + "-" + System.Guid.NewGuid().ToString("N");
 			return new { userTag = a.AdTag };
 		}
@@ -80,7 +80,7 @@ namespace GameServer
 		object GachaInfoReq()
 		{
 			Account a = Player();
-			return new { FreeNormalOpenUTime = a.FreeNormalOpen, FreeSpecialNormalOpenUTime = a.FreeSpecialOpen, AdFreeOpenNextUnixTime = AdOpen(a, 8), AdTodayRewardCount = AdCount(a, 8) };
+			return new { FreeNormalOpenUTime = a.FreeNormalOpen, FreeSpecialNormalOpenUTime = a.FreeSpecialOpen, AdFreeOpenNextUnixTime = AdOpen(a, 5), AdTodayRewardCount = AdCount(a, 5) };
 		}
 	}
 }

@@ -48,7 +48,7 @@ namespace GameServer
 			else if (machine == 2 && price == 1 && draws == 1 && a.FreeSpecialOpen <= State.Now) specialFree = a.FreeSpecialOpen = State.Now + FreeDrawCooldown;
 			else if (machine == 2 && price == 2 && draws == 1) Pay(ref a.GoldKey, 1);
 			else if (machine == 2 && price == 4) Pay(ref a.Cash, DrawGems(a.Level, draws));
-			else if (machine != 3 || draws != 1 || !RewardAd(a, 8)) throw new Refusal(BadRequest);
+			else if (machine != 3 || draws != 1 || !RewardAd(a, 5)) throw new Refusal(BadRequest);
 
 			var items = new List<ItemRecord>();
 			var rewards = new List<object>();
