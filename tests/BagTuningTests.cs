@@ -1,24 +1,20 @@
 using System.Linq;
-using GameServer;
 using UnityEngine;
 using Xunit;
 
-public class BagTuningTests : ServerTest
+public class BagTuningTests : LobbySceneTest
 {
 	readonly UI_BagTuningSlot bag;
 
-	// The bag popup's tuning panel: eight slots, each with its lock icon, level text and help text.
+	// The bag opened from the lobby at level 5, premium level 2, with items in tuning slots 2, 4 and 7.
 	public BagTuningTests()
 	{
-		bag = Scenes.Node("Bag", Scenes.BuildUIRoot().transform, typeof(UI_BagTuningSlot)).GetComponent<UI_BagTuningSlot>();
-		for (int i = 0; i < 8; ++i)
-		{
-			Transform slot = Scenes.Node("Slot" + (i + 1), bag.transform).transform;
-			bag.tuneSlotTrans[i] = slot;
-			bag.tuningLockIcon[i] = Scenes.Node("Lock", slot.parent);
-			bag.tuneNeedLevelText[i] = Scenes.Node("NeedLevel", slot.parent, typeof(UILabel)).GetComponent<UILabel>();
-			bag.tuneOpenHelpText[i] = Scenes.Node("Help", slot.parent, typeof(UILabel)).GetComponent<UILabel>();
-		}
+		Server.Tuning[account.UID] = new long[] { 0, 11, 0, 12, 0, 0, 31 };
+		Global.account.userInfo.Level = 5;
+		Global.account.userInfo.VipLevel = 2;
+		OpenLobby();
+		Tap("UI_Lobby/MyBag");
+		bag = Object.FindObjectOfType<UI_BagTuningSlot>();
 	}
 
 	UI_Item Item(long uid)
@@ -34,35 +30,22 @@ public class BagTuningTests : ServerTest
 		return string.Concat(new[] { bag.tuningLockIcon[i], bag.tuneNeedLevelText[i].gameObject, bag.tuneOpenHelpText[i].gameObject }.Select(g => g.activeSelf ? "1" : "0"));
 	}
 
-	Account LoadTuning(int level, int vipLevel, params long[] slots)
-	{
-		Account account = LogIn();
-		Global.account.userInfo.Level = level;
-		Global.account.userInfo.VipLevel = vipLevel;
-		Server.Tuning[account.UID] = slots;
-		RunCoroutine(TuningDataManager.kInstance.cSendTuningInfo());
-		return account;
-	}
-
 	[Fact]
-	public void OpenBagTuningSlot_ShowsEachSlotOpenOrLockedOneSlotPerFrame()
+	public void OpeningTheBag_ShowsEachSlotOpenOrLockedOneSlotPerFrame()
 	{
-		LoadTuning(5, 2, 0, 0, 0, 0, 0, 0, 31);
-		bag.OpenBagTuningSlot();
 		Assert.Equal(("001", "111"), (Shown(0), Shown(1)));
 		Host.RunFor(0.3f);
 
-		string[] expected = { "001", "001", "111", "001", "001", "111", "000", "111" };
+		string[] expected = { "001", "000", "111", "000", "001", "111", "000", "111" };
 		Assert.Equal(expected, Enumerable.Range(0, 8).Select(Shown));
 		Assert.Equal(("Lv.10", "VIP 3", "VIP 5"), (bag.tuneNeedLevelText[2].text, bag.tuneNeedLevelText[5].text, bag.tuneNeedLevelText[7].text));
 		Assert.Equal(("Slot open: tap to tune.", "Reach the required level to open this slot.", "Slot open: tap to tune."),
-			(bag.tuneOpenHelpText[0].text, bag.tuneOpenHelpText[2].text, bag.tuneOpenHelpText[6].text));
+			(bag.tuneOpenHelpText[0].text, bag.tuneOpenHelpText[2].text, bag.tuneOpenHelpText[4].text));
 	}
 
 	[Fact]
 	public void TuningItems_GoToTheirSlotReplaceTheOneThereAndReset()
 	{
-		LoadTuning(1, 0, 0, 11, 0, 12);
 		UI_Item first = Item(11), second = Item(11), other = Item(12);
 		Assert.Null(bag.GetTuningItem());
 		bag.SetPositionTuningItem(other);
