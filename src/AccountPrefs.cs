@@ -44,6 +44,10 @@ public class AccountPrefs
 	public string pictureUrl { get { return PlayerPrefs.GetString("pictureUrl", string.Empty); } set { PlayerPrefs.SetString("pictureUrl", value ?? string.Empty); } }
 	public int UI_SelectedLocalPointId { get { return PlayerPrefs.GetInt("UI_SelectedLocalPointId", 1); } set { PlayerPrefs.SetInt("UI_SelectedLocalPointId", value); } }
 
+	// 포인트의 NEW 표시를 위해 계정이 마지막으로 본 레벨. 처음이면 0.
+	public int GetLastSeenLevel(string uid) { return PlayerPrefs.GetInt("LastSeenLevel_" + uid, 0); }
+	public void SetLastSeenLevel(string uid, int level) { PlayerPrefs.SetInt("LastSeenLevel_" + uid, level); }
+
 	// "오늘 하루 보지 않기"를 누른 시간. 없으면 DateTime.MinValue.
 	public DateTime GetLastPromotionDeniedTime(int promotionIndex) { return GetLastPromotionDeniedTime(promotionIndex.ToString(CultureInfo.InvariantCulture)); }
 	public void SetLastPromotionDeniedTime(int promotionIndex, DateTime time) { SetLastPromotionDeniedTime(promotionIndex.ToString(CultureInfo.InvariantCulture), time); }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Delta.Protocol;
 
 /// <summary>
 /// 새로 열린 낚시 포인트(스테이지 테이블 아이디) 목록. 포인트를 한 번 열어 보면 목록에서 빠집니다.
@@ -6,6 +7,19 @@ using System.Collections.Generic;
 public class PointNewActiveDataManager
 {
 	public List<int> newStageList = new List<int>();
+
+	// 포인트를 맞추기 전에 부릅니다: 계정이 지난번에 본 레벨 뒤로 열린 포인트를 더하고, 지금 레벨을 기억합니다.
+	public void AddNewStages()
+	{
+		UserInfo user = Global.account.userInfo;
+		int lastLevel = Global.accountPrefs.GetLastSeenLevel(user.UID);
+		foreach (Table.delta_T_Stage.Data stage in TableManager.SafeInstance.fishStage.GetValues())
+		{
+			if (stage.unlockLevel > lastLevel && stage.unlockLevel <= user.Level)
+				newStageList.Add((int)stage.Idx);
+		}
+		Global.accountPrefs.SetLastSeenLevel(user.UID, user.Level);
+	}
 
 	public void RemoveNewStageInfo(int stageTableId)
 	{

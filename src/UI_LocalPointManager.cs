@@ -25,6 +25,7 @@ public class UI_LocalPointManager : MonoBehaviour
 
 	void Start()
 	{
+		kSingleton<PointNewActiveDataManager>.Instance.AddNewStages();
 		foreach (UI_Point point in points)
 		{
 			point.Set(point.pointTableId, point.pointTableId == tutorialPointTableId);

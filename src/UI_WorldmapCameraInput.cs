@@ -289,6 +289,7 @@ public class UI_WorldmapCameraInput : MonoBehaviour
                 
                 // apply screen to world coordinate delta value
                 Vector3 force=new Vector3(pos.x*touchPanSpeed,pos.y*touchPanSpeed,0);
+                touchPanDistance+=force.magnitude;
                 
                 // view to world direction
                 Quaternion rot=Quaternion.LookRotation(transform.forward,transform.up);
@@ -356,7 +357,7 @@ public class UI_WorldmapCameraInput : MonoBehaviour
                 Vector3 force=new Vector3(pos.x*panSpeed,pos.y*panSpeed,0);
                 force*=-1;
                 // Accumulated pan magnitude decides in UpdateTouchClick whether the release still
-                // counts as a click; on touch devices it is never added to, so it stays zero.
+                // counts as a click.
                 touchPanDistance+=force.magnitude;
                 
                 // view to world direction

@@ -9,6 +9,16 @@ public class WorldmapTests : LobbySceneTest
 {
 	static UI_Point Point(int id) { return UI_Point.GetUIPoint(id); }
 
+	static List<int> NewStages { get { return kSingleton<PointNewActiveDataManager>.Instance.newStageList; } }
+
+	static string NewMarks(params int[] ids) { return string.Concat(ids.Select(id => Point(id).newPoint.activeSelf ? "1" : "0")); }
+
+	static void Touch(TouchPhase phase, Vector3 at)
+	{
+		Input.SetTouch(0, phase, new Vector2(at.x, at.y));
+		Host.Step();
+	}
+
 	static void Close()
 	{
 		UI_PopupManager.sClose();
@@ -33,7 +43,7 @@ public class WorldmapTests : LobbySceneTest
 	public void Points_ShowLevelNewMarkRecordHolderAndGoFishing()
 	{
 		Global.account.userInfo.Level = 3;
-		kSingleton<PointNewActiveDataManager>.Instance.newStageList = new List<int> { 2 };
+		NewStages.Clear();
 		Account holder = Server.State.CreateAccount();
 		holder.NickName = "BigCatch";
 		holder.ProfileImgUrl = "http://patch-server.example/none.png";
@@ -44,11 +54,11 @@ public class WorldmapTests : LobbySceneTest
 		Assert.Equal(("Lv.3", "No record yet", "Be the first to set a record!", "Default"), (Point(2).unlockLevel.text, Point(2).nicknameOverflow.label.text, Point(2).fishLength.text, Point(2).topUserPic.url));
 		Assert.Equal("11000", string.Concat(new[] { 1, 2, 3, 4, 6 }.Select(id => Point(id).gameObject.activeSelf ? "1" : "0")));
 
-		Assert.Equal("01", string.Concat(Point(1).newPoint.activeSelf ? "1" : "0", Point(2).newPoint.activeSelf ? "1" : "0"));
+		Assert.Equal("11", NewMarks(1, 2));
 		Point(2).ClickedLocal();
 		Assert.NotNull(Find("UI_LocalPointPopup(Clone)"));
-		Assert.False(Point(2).newPoint.activeSelf);
-		Assert.Empty(kSingleton<PointNewActiveDataManager>.Instance.newStageList);
+		Assert.Equal("10", NewMarks(1, 2));
+		Assert.Equal(new[] { 1 }, NewStages);
 		Close();
 
 		Tap("WorldMap/Point1/TopUserPic");
@@ -64,6 +74,47 @@ public class WorldmapTests : LobbySceneTest
 		Assert.Equal("Loading", SceneManager.GetActiveScene().name);
 		Assert.True(Wait(() => SceneManager.GetActiveScene().name == "GamePlay"));
 		Assert.True(Lobby.inPointsMap);
+	}
+
+	[Fact]
+	public void NewMarks_ShowOnThePointsANewLevelOpensUntilOpenedAndPerAccount()
+	{
+		NewStages.Clear();
+		OpenLobby(true);
+		Assert.Equal("10000", NewMarks(1, 2, 3, 4, 6));
+		Point(1).ClickedLocal();
+		Close();
+		// The next start: the list is new, the level seen is kept.
+		NewStages.Clear();
+		Reload();
+		Assert.Equal("0", NewMarks(1));
+
+		Global.account.userInfo.Level = 5;
+		Reload();
+		Assert.Equal("01101", NewMarks(1, 2, 3, 4, 6));
+
+		// Another account on the device has not seen its first level yet.
+		NewStages.Clear();
+		LogIn();
+		Reload();
+		Assert.Equal("100", NewMarks(1, 2, 3));
+	}
+
+	[Fact]
+	public void Camera_OnDevicesATapOpensThePointAndASwipeEndingOnItDoesNot()
+	{
+		OpenLobby(true);
+		Vector3 point = Camera.main.WorldToScreenPoint(Point(1).transform.position);
+		Host.RunFor(2.1f);
+		Touch(TouchPhase.Began, point);
+		Touch(TouchPhase.Ended, point);
+		Assert.NotNull(Find("UI_LocalPointPopup(Clone)"));
+		Close();
+
+		Touch(TouchPhase.Began, point + new Vector3(-200f, 0f, 0f));
+		for (int i = 4; i >= 0; --i) Touch(TouchPhase.Moved, point + new Vector3(-40f * i, 0f, 0f));
+		Touch(TouchPhase.Ended, point);
+		Assert.Equal(0, UI_PopupManager.sGetPopupCount());
 	}
 
 	[Fact]
