@@ -35,6 +35,8 @@ public class SoundManager : kSingletonPersistent<SoundManager>
 	readonly Dictionary<uint, AudioClip> clips = new Dictionary<uint, AudioClip>();
 	readonly List<Channel> channels = new List<Channel>();
 	Channel bgm;
+	// 바로 멈추지 않은 BGM: 다음 Update 에서 멈춥니다. 씬이 바뀌며 다음 씬이 같은 BGM 을 틀면 끊기지 않고 이어집니다.
+	bool bgmStopPending;
 
 	public void PreLoadSound(PlayType type, uint tableId)
 	{
@@ -82,6 +84,7 @@ public class SoundManager : kSingletonPersistent<SoundManager>
 		AudioClip clip = GetClip(tableId);
 		if (clip == null) return;
 
+		bgmStopPending = false;
 		if (bgm == null)
 		{
 			bgm = AddChannel();
@@ -102,7 +105,8 @@ public class SoundManager : kSingletonPersistent<SoundManager>
 	{
 		if (bgm != null && bgm.tableId == tableId && bgm.source.isPlaying)
 		{
-			Stop(bgm, fadeOut);
+			if (fadeOut) Stop(bgm, true);
+			else bgmStopPending = true;
 		}
 	}
 
@@ -187,6 +191,11 @@ public class SoundManager : kSingletonPersistent<SoundManager>
 
 	void Update()
 	{
+		if (bgmStopPending)
+		{
+			bgmStopPending = false;
+			Stop(bgm, false);
+		}
 		foreach (Channel channel in channels)
 		{
 			channel.source.mute = IsMuted(channel.type);

@@ -22,6 +22,7 @@ public static partial class Scenes
 		lobby.lobbyScreen = BuildLobbyScreen(go.transform);
 		Button("LobbyButton", go.transform, lobby, "ReturnToLobby");
 		lobby.localPointManager = BuildPointsMap();
+		Music(2);
 		go.SetActive(true);
 	}
 

@@ -11,6 +11,15 @@ public static partial class Scenes
 		return button;
 	}
 
+	// The scene's music (a Sound table id): a kSoundPlayer that starts it and stops it with the scene.
+	static void Music(int soundTableId)
+	{
+		kSoundPlayer music = Node("Music", null, typeof(kSoundPlayer)).GetComponent<kSoundPlayer>();
+		music.playType = SoundManager.PlayType.BGM;
+		music.startPlay = music.loop = true;
+		music.soundTableId = soundTableId;
+	}
+
 	// The game's first scene: its image shows for a while, then the title opens.
 	static void BuildSplashImage()
 	{
@@ -36,6 +45,7 @@ public static partial class Scenes
 		title.developButton = Button("DevelopButton", root.transform, title, "OnOpenDevelopPopup");
 		title.reviewLogInButton = Button("ReviewLogInButton", root.transform, title, "OnClick_ReviewLogIn").gameObject;
 		title.reviewLogInButton.SetActive(false);
+		Music(1);
 		GameObject console = Node("Console", null, typeof(ConsoleController), typeof(ConsoleUI));
 		console.GetComponent<ConsoleController>().ui = console.GetComponent<ConsoleUI>();
 		go.SetActive(true);

@@ -58,6 +58,8 @@ public class SoundTests : EngineTest
 		Host.Step();
 		Assert.True(Sound.IsPlaying(Reward));
 		Object.Destroy(lobby.gameObject);
+		// The music stops on the frame after, unless something plays it again.
+		Host.Step();
 		Host.Step();
 		Assert.False(Sound.IsPlaying(LobbyBgm));
 	}
@@ -174,5 +176,25 @@ public class SoundTests : EngineTest
 		Assert.InRange(bgm.volume, 0.01f, 0.4f);
 		Host.RunFor(0.3f);
 		Assert.False(bgm.isPlaying);
+	}
+}
+
+public class SceneMusicTests : LobbySceneTest
+{
+	[Fact]
+	public void TitleAndLobbyPlayTheirMusicAndTheSameMusicGoesOnOverASceneChange()
+	{
+		var played = new System.Collections.Generic.List<string>();
+		Application.logMessageReceived += (text, stack, type) => { if (text.StartsWith("[Audio] play bgm")) played.Add(text.Substring(13)); };
+		Scenes.RegisterAll();
+		SceneManager.LoadScene("Title");
+		Host.RunFor(0.5f);
+		OpenLobby();
+		Host.RunFor(0.5f);
+		AudioSource music = kSingletonPersistent<SoundManager>.Instance.GetComponents<AudioSource>().Single(s => s.isPlaying);
+		float time = music.time;
+		Reload();
+		Assert.True(music.isPlaying && music.time > time);
+		Assert.Equal(new[] { "bgm_title", "bgm_lobby" }, played);
 	}
 }

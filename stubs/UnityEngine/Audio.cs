@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's audio: clips are silent and sources only keep playback state
-// and time (nothing is heard), so isPlaying, time and the end of a clip behave as in Unity.
+// and time (nothing is heard; each play is logged), so isPlaying, time and the end of a clip behave as in Unity.
 using System;
 
 namespace UnityEngine
@@ -53,6 +53,7 @@ namespace UnityEngine
 				return;
 			}
 			if (m_audioClip == null) return;
+			Debug.Log("[Audio] play " + m_audioClip.name);
 			if (playing) position = 0f;
 			playing = true;
 		}
