@@ -303,7 +303,8 @@ public class UI_PopupManager : kSingletonPersistent<UI_PopupManager>
 	void OnChargeCashYes()
 	{
 		Close();
-		GameObject shop = Open(ChargeShopPath);
+		// 열린 충전 상점이 있으면 그 상점의 보석 탭으로 (두 번째 상점은 탭의 토글 그룹을 같이 씁니다)
+		GameObject shop = null != UI_ChargeShopPopup.Instance ? UI_ChargeShopPopup.Instance.gameObject : Open(ChargeShopPath);
 		if (null != shop)
 		{
 			// UI_ChargeShopPopup.SetActiveTap(eChargeShopList.Cash)

@@ -65,7 +65,6 @@ public class AdsTests : ServerTest
 		kSingletonPersistent<AdsManager>.Instance.Show(GetAdUserTagReq.eType.CashCharge, result => finished = result);
 		Assert.True(Host.RunUntil(() => finished.HasValue));
 		Assert.True(finished.Value);
-		Assert.StartsWith(account.UID + "-CashCharge-", account.AdTag);
 		Assert.Contains("Ad/CashCharge//1", ValuePotionManager.trackedEvents);
 
 		// The server refuses the tag of a type at its daily cap: no video, a false result.

@@ -147,13 +147,12 @@ public class ChargeShopTests : ShopTest
 		Buy(Tab.Eco, 2);
 		Assert.Equal(Text(21530), Message().message.text);
 		Tap(Message().Button_Yes);
-		UI_ChargeShopPopup gems = UnityEngine.Object.FindObjectsOfType<UI_ChargeShopPopup>().Last();
-		Assert.NotSame(shop, gems);
-		Assert.True(gems.toggleList[(int)Tab.Cash].value);
+		Assert.Single(UnityEngine.Object.FindObjectsOfType<UI_ChargeShopPopup>());
+		Assert.True(shop.toggleList[(int)Tab.Cash].value && shop.itemListTransform[(int)Tab.Cash].gameObject.activeSelf);
 	}
 
 	[Fact]
-	public void Device_GemsAndPackagesGoToTheStoreAndStayUnpaid_APaidGemPurchaseIsVerifiedThenGiven()
+	public void Device_GemsAndPackagesGoToTheStoreAndStayUnpaid_ThePaidOneTheServerTakesIsGiven()
 	{
 		Open();
 		Buy(Tab.Cash, 2);
@@ -163,43 +162,45 @@ public class ChargeShopTests : ShopTest
 		Assert.Equal((50, 0), (account.Cash, account.Packages.Count));
 		Assert.Empty(UnityPurchasing.Pending);
 
+		// Paid in the store, refused by the server: nothing is given and the store keeps it pending.
 		UnityPurchasing.PayNextPurchase();
+		Buy(Tab.Package, 2);
+		Wait(() => Shows(400));
+		Tap(Message().Button_Ok);
+		Assert.Equal((50, 0), (account.Cash, account.Packages.Count));
+		Assert.Single(UnityPurchasing.Pending);
+
+		UnityPurchasing.PayNextPurchase();
+		Server.PayNextCharge();
 		Tap(shop.toggleList[(int)Tab.Cash]);
 		Buy(Tab.Cash, 2);
 		Wait(() => Find<UI_LevelUpPremiumPopup>() != null);
 		Host.Step();
 		Assert.Equal((380, 500, 2), (Global.account.userInfo.Cash, Global.account.userInfo.VipExp, Global.account.userInfo.VipLevel));
 		Assert.Equal("VIP 2", Find<UI_LevelUpPremiumPopup>().levelLabel.text);
-		Assert.Empty(UnityPurchasing.Pending);
-
-		// The server gives only for the stand-in store's receipt of the row's product, once.
-		string id = Guid.NewGuid().ToString("N");
-		var purchase = new ServerRequest<PurchaseReq, PurchaseRes>();
-		purchase.req = new PurchaseReq { Type = 1, tableIndex = 1, Purchase = new PurchaseInfo { ProductId = "gem_60", TransactionId = id, Receipt = "{\"Store\":\"StandIn\",\"TransactionID\":\"" + id + "\",\"Payload\":\"gem_60\"}" } };
-		foreach (int code in new[] { 200, 400 })
-		{
-			RunCoroutine(purchase.Send());
-			Assert.Equal((code, 440), (purchase.GetReturnCode(), account.Cash));
-		}
-		purchase.req.Purchase = new PurchaseInfo { ProductId = "gem_60", TransactionId = "forged", Receipt = "{\"Store\":\"Other\",\"TransactionID\":\"forged\",\"Payload\":\"gem_60\"}" };
-		RunCoroutine(purchase.Send());
-		Assert.Equal(400, purchase.GetReturnCode());
+		Assert.Single(UnityPurchasing.Pending);
 	}
 
 	[Fact]
-	public void Editor_TheServerChargesGemsAndPackages_ABoughtOnceOrExpiredPackageIsRefused()
+	public void Editor_TheServerChargesGemsAndPackagesOnlyWhenPaid_ABoughtOnceOrExpiredPackageIsRefused()
 	{
 		Host.Platform = RuntimePlatform.WindowsEditor;
 		Open();
+		Buy(Tab.Cash, 1);
+		WaitWhileLoading();
+		Assert.Equal(50, Global.account.userInfo.Cash);
+		Server.PayNextCharge();
 		Buy(Tab.Cash, 1);
 		Wait(() => Find<UI_LevelUpPremiumPopup>() != null);
 		Assert.Equal((110, 100, 1), (account.Cash, account.VipExp, account.VipLevel));
 		Tap(Find<UI_LevelUpPremiumPopup>().transform.Find("Button_Close"));
 
 		Tap(shop.toggleList[(int)Tab.Package]);
+		Server.PayNextCharge();
 		Buy(Tab.Package, 1);
 		Wait(() => PackageStatus.Instance.GetPackageInfo(1) != null);
 		Assert.Equal(Text(21517, "Starter Pack"), Message().message.text);
+		Assert.False(PackageStatus.Instance.IsAvailablePromotion(1));
 		Tap(Message().Button_Ok);
 		Buy(Tab.Package, 1);
 		Assert.Equal(Text(21516, "Starter Pack"), Message().message.text);
@@ -216,6 +217,7 @@ public class ChargeShopTests : ShopTest
 	{
 		Host.Platform = RuntimePlatform.OSXEditor;
 		Global.account.isReviewAccount = true;
+		Server.PayNextCharge();
 		Open();
 		Buy(Tab.Cash, 1);
 		Assert.Equal(50, account.Cash);

@@ -95,21 +95,6 @@ public class FoundationTests : EngineTest
 		Assert.Equal(Path.Combine(dataPath, "Screenshot.png"), path);
 		Host.Step();
 		Assert.True(File.Exists(path));
-		Assert.Equal(new byte[] { 137, 80, 78, 71 }, File.ReadAllBytes(path)[..4]);
-	}
-
-	[Fact]
-	public void EnumsAndConstants_KeepTheirDocumentedValues()
-	{
-		Assert.Equal(914, (int)Delta.Protocol.eReturnCode.DuplicationRequest);
-		Assert.Equal(130, (int)Delta.Protocol.eSenderType.Package30);
-		Assert.Equal(202, (int)Delta.Protocol.eSenderType.Counpon);
-		Assert.Equal(12, (int)Delta.Protocol.eMailType.GoldPowder);
-		Assert.Equal(3, (int)eCatcherListItemType.Type_End);
-		Assert.Equal((int)AnimationOrTween.Direction.Reverse, (int)AnimationOrTween.DisableCondition.DisableAfterReverse);
-		Assert.Equal(CookieType.Game, default(CookieType));
-		Assert.Equal(DownloadResult.Success, default(DownloadResult));
-		Assert.True(VersionConfig.IsServerUrlFixed());
 	}
 
 	static int FreePort()

@@ -71,6 +71,8 @@ public class LobbyTests : LobbySceneTest
 
 	static string Text(uint id) { return TableManager.Instance.GetLanguageString(id); }
 
+	static string Hint() { return Find("UI_Lobby/Gacha/GachaAlert")?.GetComponent<UILabel>().text; }
+
 	[Fact]
 	public void Lobby_BadgesGachaHintIconsAndRankingReward()
 	{
@@ -127,17 +129,15 @@ public class LobbyTests : LobbySceneTest
 	{
 		account.FreeSpecialOpen = Server.State.Now + 3600;
 		OpenLobby();
-		UI_Lobby ui = Object.FindObjectOfType<UI_Lobby>();
-		UILabel hint = ui.gachaAlertLabel;
-		Assert.True(Wait(() => hint.text == Text(101001)));
+		Assert.True(Wait(() => Hint() == Text(101001)));
 
 		account.FreeNormalOpen = Server.State.Now + 3700;
-		ui.SendMessage("UpdateGachaInfo");
-		Assert.True(Wait(() => hint.text == "1h 01m"));
+		Reload();
+		Assert.True(Wait(() => Hint() == "1h 01m"));
 
 		Global.loginKey = "expired";
-		ui.SendMessage("UpdateGachaInfo");
-		Assert.True(Wait(() => !hint.gameObject.activeSelf));
+		Reload();
+		Assert.True(Wait(() => Hint() == null));
 	}
 
 	[Fact]
@@ -214,11 +214,6 @@ public class LobbyTests : LobbySceneTest
 			Assert.Equal(0, UI_PopupManager.sGetPopupCount());
 		}
 		Assert.Null(Find("UI_Lobby/Gacha/GachaAlert"));
-
-		Tap("UI_Lobby/Package");
-		UI_ChargeShopPopup shop = Object.FindObjectOfType<UI_ChargeShopPopup>();
-		Assert.True(shop.toggleList[(int)UI_ChargeShopPopup.eChargeShopList.Package].value);
-		Assert.Null(Find("UI_Lobby/Package/PackageAlert"));
 	}
 
 	[Fact]

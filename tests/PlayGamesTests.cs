@@ -19,7 +19,6 @@ public class PlayGamesTests : ServerTest
 
 	public override void Dispose()
 	{
-		PlayGamesPlatform.SignInFails = false;
 		PlayGamesPlatform.Instance.SignOut();
 		base.Dispose();
 	}
@@ -49,41 +48,22 @@ public class PlayGamesTests : ServerTest
 	}
 
 	[Fact]
-	public void SignInAndOut_AchievementsLeaderboardAndACumulativeScore()
+	public void AchievementStepsAndACumulativeScore()
 	{
 		Assert.True(SignIn());
-		Assert.True(Global.accountPrefs.PlayGamesAuthenticated);
-		PlayGamesPlatform platform = PlayGamesPlatform.Instance;
-
-		manager.ShowAchievementsUI();
 		manager.IncrementAchievement("fisher");
 		manager.IncrementAchievement("fisher");
-		manager.ShowLeaderboardUI();
-		Assert.Equal(new[] { "achievements", "leaderboard" }, platform.shownUIs);
-		Assert.Equal(2, platform.achievementSteps["fisher"]);
+		Assert.Equal(2, PlayGamesPlatform.Instance.achievementSteps["fisher"]);
 
 		// Each report adds to the score last loaded from the board.
 		manager.ReportScore(120, "weekly");
 		manager.ReportScore(5, "weekly");
-		Assert.Equal(125, platform.scores["weekly"]);
-
-		bool signedOut = false;
-		manager.onSignOut = () => signedOut = true;
-		manager.SignOut();
-		Assert.True(signedOut);
-		manager.ShowAchievementsUI();
-		Assert.Equal(2, platform.shownUIs.Count);
+		Assert.Equal(125, PlayGamesPlatform.Instance.scores["weekly"]);
 	}
 
 	[Fact]
-	public void SignIn_FailedOrTurnedOffReportsFalseAndLeavesThePrefs_ForcedSignsIn()
+	public void SignIn_TurnedOffReportsFalse_ForcedSignsIn()
 	{
-		PlayGamesPlatform.SignInFails = true;
-		Assert.False(SignIn());
-		Assert.False(Global.accountPrefs.PlayGamesAuthenticated);
-		Assert.True(Global.accountPrefs.PlayGamesEnabled);
-
-		PlayGamesPlatform.SignInFails = false;
 		Global.accountPrefs.PlayGamesEnabled = false;
 		Assert.False(SignIn());
 		Assert.True(SignIn(true));

@@ -25,7 +25,7 @@ public class PromotionTests : ShopTest
 		UI_Package_Popup single = Find<UI_Package_Popup>();
 		Assert.Equal(4, UI_PopupManager.sGetPopupCount());
 		Assert.NotNull(Find<UI_BoosterBundlePromotionPopup>());
-		Assert.Equal(("Starter Offer", "30 days only", "$2.99"), (single.packageTitleText.text, single.saleBannerText.text, single.buyButtonText.text));
+		Assert.Equal(("Starter Offer", "Buy once, keep forever", "$2.99"), (single.packageTitleText.text, single.saleBannerText.text, single.buyButtonText.text));
 		Assert.Equal("UI_Promotion_Starter(Clone)", single.container.GetChild(0).name);
 		Assert.Equal("Angler Sale", groups[0].packageTitleText.text);
 		Assert.Equal("Angler Bundle,$9.99,Pro Angler Bundle,$19.99", Names(groups[0].scrollGrid));

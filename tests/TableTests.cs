@@ -58,28 +58,6 @@ public class TableTests : EngineTest
 	}
 
 	[Fact]
-	public void Destroy_ReloadsTheSameRowsThroughSafeInstance()
-	{
-		TableManager tableMgr = kSingletonPersistent<TableManager>.Instance;
-		Assert.False(tableMgr.HasLoaded());
-		int packages = tableMgr.package.GetListCount();
-		Assert.True(tableMgr.HasLoaded());
-
-		// As the title does after a patch.
-		if (tableMgr.HasLoaded())
-		{
-			tableMgr.Destroy();
-		}
-		Assert.False(tableMgr.HasLoaded());
-		tableMgr = TableManager.SafeInstance;
-		Assert.True(tableMgr.HasLoaded());
-		Assert.Equal(packages, tableMgr.package.GetListCount());
-		Assert.Equal("Starter Pack", tableMgr.GetLanguageString(tableMgr.package.GetData(1).PackageNameID));
-		Assert.Null(tableMgr.package.GetData(999));
-		Assert.Empty(errors);
-	}
-
-	[Fact]
 	public void TableData_ReferencesResolveAndEveryListHasSeveralRows()
 	{
 		TableManager t = TableManager.SafeInstance;

@@ -3,9 +3,11 @@
 // stamina and eco cost gems (400 when short) and give the row's amount plus its bonus rate, gold
 // and eco also the VIP bonus. Gems are charged directly (the editor's path, CashChargeReq) or for a
 // store purchase (PurchaseReq) whose stand-in receipt must name the row's product and a new
-// transaction. Gems raise VIP exp (and the level, by the VipLevel table) and get the gem discount
-// event's rate as bonus. A free charge, after a rewarded ad (counted), gives the table's first row.
-// A package with BuyCount 1 sells once; a package whose sale period has ended does not sell (21515).
+// transaction. No payment reaches this stand-in: every paid gem or package charge is refused (400)
+// unless a test called PayNextCharge. Gems raise VIP exp (and the level, by the VipLevel table) and
+// get the gem discount event's rate as bonus. A free charge, after a rewarded ad (counted), gives
+// the table's first row. A package with BuyCount 1 ends its sale when bought; a package whose sale
+// has ended does not sell (21515).
 // The lucky box costs 30 gems and gives one of LuckyBoxRewards; the first item a player owns
 // completes achievement 1.
 using System;
@@ -23,6 +25,16 @@ namespace GameServer
 		static readonly Dictionary<string, JArray> tables = new Dictionary<string, JArray>();
 		readonly HashSet<string> transactions = new HashSet<string>();
 		readonly Random luckyBox = new Random();
+		bool paidByTest;
+
+		/// <summary>For tests only: the next paid gem or package charge is taken as paid.</summary>
+		public void PayNextCharge() { paidByTest = true; }
+
+		void Paid()
+		{
+			if (!paidByTest) throw new Refusal(BadRequest);
+			paidByTest = false;
+		}
 
 		static JArray Table(string name)
 		{
@@ -121,6 +133,7 @@ namespace GameServer
 			Account a = Player();
 			object free;
 			JToken row = Charge(a, "CashCharge", 1, out free);
+			if (free == null) Paid();
 			GiveCash(a, row, free == null);
 			return With(new { a.Cash, a.VipLevel, a.VipExp }, free);
 		}
@@ -129,9 +142,10 @@ namespace GameServer
 		{
 			JToken row = Row("Package", index);
 			PackageRecord owned = a.Packages.FirstOrDefault(p => p.tableIndex == index);
-			if (owned != null && ((int)row["BuyCount"] == 1 || (owned.EndUnixTime.HasValue && owned.EndUnixTime <= State.Now))) throw new Refusal(NotOnSale);
+			if (owned != null && ((int)row["BuyCount"] == 1 || owned.EndUnixTime <= State.Now)) throw new Refusal(NotOnSale);
+			Paid();
 			int days = (int)row["MaintainPeriod"];
-			var record = new PackageRecord { tableIndex = index, StartUnixTime = State.Now, EndUnixTime = days > 0 ? State.Now + days * 86400L : (long?)null };
+			var record = new PackageRecord { tableIndex = index, StartUnixTime = State.Now, EndUnixTime = (int)row["BuyCount"] == 1 ? State.Now : days > 0 ? State.Now + days * 86400L : (long?)null };
 			a.Packages.Remove(owned);
 			a.Packages.Add(record);
 			return record;
@@ -157,8 +171,9 @@ namespace GameServer
 			JToken row = Row(type == 1 ? "CashCharge" : type == 2 ? "Package" : throw new Refusal(BadRequest), index);
 			if ((string)receipt["Store"] != "StandIn" || (string)receipt["Payload"] != product || (string)receipt["TransactionID"] != transaction
 				|| (product != (string)row["AndroidSku"] && product != (string)row["IOSSku"]) || transactions.Contains(transaction)) throw new Refusal(BadRequest);
-			PackageRecord info = type == 2 ? BuyPackage(a, index) : null;
-			if (type == 1) GiveCash(a, row, true);
+			PackageRecord info = null;
+			if (type == 2) info = BuyPackage(a, index);
+			else { Paid(); GiveCash(a, row, true); }
 			transactions.Add(transaction);
 			return new { a.Cash, a.VipLevel, a.VipExp, Info = info };
 		}

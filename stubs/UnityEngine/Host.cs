@@ -276,13 +276,30 @@ namespace UnityEngine
 		public static void AddDescriber(Func<GameObject, string> describer) { describers.Add(describer); }
 
 		/// <summary>An active object by its full path, or else by a path suffix or name; the newest
-		/// when several match.</summary>
+		/// when several match. A part "name[n]" is the n-th (from 1) of the active siblings so named.</summary>
 		public static GameObject FindByPath(string path)
 		{
-			path = path.Trim().Trim('"').TrimStart('/');
+			string[] parts = path.Trim().Trim('"').TrimStart('/').Split('/');
 			var live = objects.Where(o => !o.destroyed && o.activeInHierarchy).ToArray();
-			return live.LastOrDefault(o => o.transform.GetPath() == path)
-				?? live.LastOrDefault(o => o.transform.GetPath().EndsWith("/" + path));
+			return live.LastOrDefault(o => PathEndsAt(o.transform, parts, true)) ?? live.LastOrDefault(o => PathEndsAt(o.transform, parts, false));
+		}
+
+		static bool PathEndsAt(Transform t, string[] parts, bool whole)
+		{
+			for (int i = parts.Length - 1; i >= 0; --i, t = t.parent)
+			{
+				if (t == null) return false;
+				string name = parts[i];
+				int n, open = name.LastIndexOf('[');
+				if (open > 0 && name.EndsWith("]") && int.TryParse(name.Substring(open + 1, name.Length - open - 2), out n))
+				{
+					name = name.Substring(0, open);
+					var siblings = t.parent == null ? Roots().Select(o => o.transform) : t.parent.children;
+					if (siblings.Where(s => s.name == name && s.gameObject.activeInHierarchy).ElementAtOrDefault(n - 1) != t) return false;
+				}
+				if (t.name != name) return false;
+			}
+			return !whole || t == null;
 		}
 
 		static void Show(GameObject go, int depth)
