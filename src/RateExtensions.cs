@@ -4,9 +4,6 @@
 public static class RateExtensions
 {
 	public static float Per10ThousandToRate(this int value) { return value / 10000f; }
-	public static float Per10ThousandToRate(this uint value) { return value / 10000f; }
-	public static float Per10ThousandToRate(this ushort value) { return value / 10000f; }
-	public static float Per10ThousandToRate(this short value) { return value / 10000f; }
 
 	public static float RateToPercent(this float rate)
 	{

@@ -110,16 +110,6 @@ public class SoundManager : kSingletonPersistent<SoundManager>
 		}
 	}
 
-	public bool IsLoaded(uint tableId)
-	{
-		return clips.ContainsKey(tableId);
-	}
-
-	public bool IsPlaying(uint tableId)
-	{
-		return channels.Exists(c => c.tableId == tableId && c.source.isPlaying && c.fadeOut <= 0f);
-	}
-
 	AudioClip GetClip(uint tableId)
 	{
 		AudioClip clip;

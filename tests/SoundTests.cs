@@ -13,6 +13,11 @@ public class SoundTests : EngineTest
 		return Sound.GetComponents<AudioSource>().Count(s => s.isPlaying && s.clip.name == clipName);
 	}
 
+	static bool Playing(uint soundTableId)
+	{
+		return PlayingSources(TableManager.SafeInstance.sound.GetData(soundTableId).FileName) > 0;
+	}
+
 	// An inactive object whose components get their fields before Awake, as a prefab would give them.
 	static T AddPlayer<T>(GameObject go, System.Action<T> setup) where T : Component
 	{
@@ -37,31 +42,30 @@ public class SoundTests : EngineTest
 		kSoundPlayer button = Player("Button", SoundManager.PlayType.Sound, Button, true);
 		kSoundPlayer reward = Player("Reward", SoundManager.PlayType.EndSound, Reward, false);
 		Host.Step();
-		Assert.True(Sound.IsPlaying(TitleBgm));
-		Assert.True(Sound.IsPlaying(Button));
-		Assert.False(Sound.IsPlaying(Reward));
-		Assert.True(Sound.IsLoaded(Reward));
+		Assert.True(Playing(TitleBgm));
+		Assert.True(Playing(Button));
+		Assert.False(Playing(Reward));
 
 		// A second BGM takes over; the first player's teardown must not stop it.
 		kSoundPlayer lobby = Player("LobbyBgm", SoundManager.PlayType.BGM, LobbyBgm, true);
 		Host.Step();
-		Assert.False(Sound.IsPlaying(TitleBgm));
+		Assert.False(Playing(TitleBgm));
 		Object.Destroy(title.gameObject);
 		Object.Destroy(button.gameObject);
 		Host.Step();
-		Assert.True(Sound.IsPlaying(LobbyBgm));
-		Assert.False(Sound.IsPlaying(Button));
+		Assert.True(Playing(LobbyBgm));
+		Assert.False(Playing(Button));
 
 		// An end sound outlives the object that played it.
 		reward.PlaySound();
 		Object.Destroy(reward.gameObject);
 		Host.Step();
-		Assert.True(Sound.IsPlaying(Reward));
+		Assert.True(Playing(Reward));
 		Object.Destroy(lobby.gameObject);
 		// The music stops on the frame after, unless something plays it again.
 		Host.Step();
 		Host.Step();
-		Assert.False(Sound.IsPlaying(LobbyBgm));
+		Assert.False(Playing(LobbyBgm));
 	}
 
 	[Fact]
@@ -74,13 +78,13 @@ public class SoundTests : EngineTest
 		button.PlaySound();
 		Host.Step();
 		button.PlaySound();
-		Assert.False(Sound.IsPlaying(Button));
+		Assert.False(Playing(Button));
 
 		Host.RunFor(0.25f);
 		Assert.Equal(1, PlayingSources("sfx_button"));
 		// Sound clips are 0.5 s long and do not loop.
 		Host.RunFor(0.6f);
-		Assert.False(Sound.IsPlaying(Button));
+		Assert.False(Playing(Button));
 	}
 
 	[Fact]
@@ -94,7 +98,7 @@ public class SoundTests : EngineTest
 		go.SetActive(true);
 		Host.Step();
 		// PSPlayer takes the sound over: it does not start by itself.
-		Assert.False(Sound.IsPlaying(Button));
+		Assert.False(Playing(Button));
 
 		fx.Stop();
 		Assert.False(fx.IsPlaying());
@@ -103,13 +107,13 @@ public class SoundTests : EngineTest
 		fx.Play();
 		Assert.True(go.activeSelf);
 		Assert.True(fx.IsPlaying());
-		Assert.True(Sound.IsPlaying(Button));
+		Assert.True(Playing(Button));
 		Host.RunFor(1f);
-		Assert.True(Sound.IsPlaying(Button));
+		Assert.True(Playing(Button));
 
 		fx.Stop();
 		Assert.False(fx.IsPlaying());
-		Assert.False(Sound.IsPlaying(Button));
+		Assert.False(Playing(Button));
 	}
 
 	[Fact]
@@ -152,7 +156,7 @@ public class SoundTests : EngineTest
 		Host.Step();
 		AudioSource[] sources = Sound.GetComponents<AudioSource>();
 		Assert.Equal(2, sources.Count(s => s.isPlaying));
-		Assert.False(Sound.IsPlaying(TitleBgm));
+		Assert.False(Playing(TitleBgm));
 		Assert.True(sources.Single(s => s.isPlaying && s.loop && s.clip.name == "sfx_button").mute);
 		Assert.False(sources.Single(s => s.isPlaying && s.clip.name == "bgm_lobby").mute);
 

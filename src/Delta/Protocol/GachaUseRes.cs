@@ -23,7 +23,6 @@ namespace Delta.Protocol
 		public int Cash;
 		public int Gold;
 		public int EcoPoint;
-		public int NormalKey;
 		public int GoldKey;
 		public int? NormalFreeOpenNextUnixTime;
 		public int? SpecialFreeOpenNextUnixTime;

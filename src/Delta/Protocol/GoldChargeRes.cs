@@ -10,7 +10,5 @@ namespace Delta.Protocol
 		public int Gold;
 		public long? FreeOpenNextUnixTime; // unix seconds, UTC
 		public int? FreeRewardTodayCount;
-		public AchievementBriefInfo[] AchList;
-		public MissionCompletedInfo[] missionCompleted;
 	}
 }

@@ -2,6 +2,5 @@ namespace Delta.Protocol
 {
 	public class ItemInfoRes
 	{
-		public ItemBriefInfo[] ItemList;
 	}
 }

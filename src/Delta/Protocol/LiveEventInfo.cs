@@ -6,7 +6,6 @@ namespace Delta.Protocol
 	public class LiveEventInfo
 	{
 		public int Type;
-		public int Value;
 		public long StartUnixTime; // unix seconds, UTC
 		public long EndUnixTime; // unix seconds, UTC
 	}

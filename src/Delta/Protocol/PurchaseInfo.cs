@@ -8,6 +8,5 @@ namespace Delta.Protocol
 		public string ProductId;
 		public string TransactionId;
 		public string Receipt;
-		public string Signature;
 	}
 }

@@ -6,9 +6,6 @@ namespace Delta
 	public static class ServerReturnCode
 	{
 		public const int Success = 200;
-		public const int AccountNotFound = 501;
 		public const int SetGoogleUserIdProhibited = 560;
-		public const int PatchRequired = 702;
-		public const int DuplicationRequest = 914;
 	}
 }

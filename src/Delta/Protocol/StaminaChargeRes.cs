@@ -11,7 +11,5 @@ namespace Delta.Protocol
 		public long StaminaChargeUTime; // unix seconds, UTC
 		public long? FreeOpenNextUnixTime; // unix seconds, UTC
 		public int? FreeRewardTodayCount;
-		public AchievementBriefInfo[] AchList;
-		public MissionCompletedInfo[] missionCompleted;
 	}
 }
