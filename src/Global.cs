@@ -189,12 +189,14 @@ public static class Global
 	}
 
 	/// <summary>
-	/// 받은 내 유저 정보에서 마지막 로그인 아이디를 기기에 저장합니다.
+	/// 로그인하는 계정의 아이디를 마지막 로그인 아이디로 기기에 저장합니다: 받은 내 유저 정보의 UID,
+	/// 없으면 (Play Games, 이메일로 찾은 계정, 저장된 계정) gameId.
 	/// </summary>
 	public static void ParseAndMyUserInfo()
 	{
 		long uid;
-		if (account.userInfo != null && long.TryParse(account.userInfo.UID, out uid))
+		string id = account.userInfo != null ? account.userInfo.UID : null;
+		if (long.TryParse(string.IsNullOrEmpty(id) ? accountPrefs.gameId : id, out uid))
 		{
 			accountPrefs.LastLoginUserId = uid;
 			accountPrefs.Save();

@@ -8,6 +8,7 @@ public class Protocol_LOGIN : Util_Protocol.ProtocolBaseGet<Protocol_LOGIN, Logi
 	protected override void Apply()
 	{
 		Global.account.userInfo.UID = ReqData.UID;
+		Global.ParseAndMyUserInfo();
 		Global.loginKey = ResData.LoginKey;
 		Global.teltalioPayUrl = ResData.TeltalioLocalPaymentURL;
 		NetworkManager.SetServerAddress(ResData.ServerAddr);

@@ -15,9 +15,8 @@ using Delta;
 /// </summary>
 public class ServerRequest<TReq, TRes> where TReq : new() where TRes : new()
 {
-	// 서버에 닿지 못했거나 답을 읽을 수 없을 때의 코드. 에러 창에는 785 (서버 연결 불가) 를 보입니다.
-	public const int NoReply = 0;
-	const uint NoReplyMessageId = 785;
+	// 서버에 닿지 못했거나 답을 읽을 수 없을 때의 코드: 언어 표의 785 (서버 연결 불가).
+	public const int NoReply = 785;
 	const uint ErrorTitleId = 10016;
 
 	public TReq req = new TReq();
@@ -40,7 +39,7 @@ public class ServerRequest<TReq, TRes> where TReq : new() where TRes : new()
 
 	public void ShowErrorMsgBox()
 	{
-		UI_PopupManager.sOpenMessagePopup(ErrorTitleId, returnCode > 0 ? (uint)returnCode : NoReplyMessageId);
+		UI_PopupManager.sOpenMessagePopup(ErrorTitleId, (uint)returnCode);
 	}
 
 	public IEnumerator Send()

@@ -660,7 +660,29 @@ public partial class Title : MonoBehaviour
     }
     
     private IEnumerator load_feature_config_coroutine(){
-        yield break;
+        // The feature config is fetched from the patch URL, so it depends on the patch URL having
+        // been set by a login response first.
+        Coroutine fetchConfigAction = StartCoroutine(FeatureConfig.InitFromHttp(Global.patchDownloadUrl + "/FeatureConfig.xml"));
+        
+        yield return fetchConfigAction;
+        
+        // When the config enables it, every later logged exception opens a popup. Repeated runs
+        // subscribe again.
+        if(FeatureConfig.GetAsBool("//FeatureConfig/ExceptionMsgDlg/@enabled", false)){
+            Application.logMessageReceived += Title.HandleException;
+        }
+        
+        bool debugConsoleEnabled = FeatureConfig.GetAsBool("//FeatureConfig/Development/Console/@enabled", false);
+
+        var console = FindObjectOfType<Wenzil.Console.ConsoleController>();
+        if(console != null){
+            console.enabled = debugConsoleEnabled;
+            
+            if(console.ui != null){
+                string version = VersionConfig.version;
+                console.ui.SetTitleText(string.Format("VERSION: {1} [{2}]      SERVER URL: {0}     PATCH VERSION: {3}     PATCH URL: {4}", NetworkManager.GetServerUrl(ServerTypeAttribute.Type.Login), version, VersionConfig.GetTitle(), Global.patchVersion, Global.patchDownloadUrl));
+            }
+        }
     }
     
     private IEnumerator download_resources_coroutine(){
@@ -1144,29 +1166,7 @@ public partial class Title : MonoBehaviour
     }
     
     private IEnumerator LoadFeatureConfig(long uid){
-        // The feature config is fetched from the patch URL, so it depends on the patch URL having
-        // been set by a login response first.
-        Coroutine fetchConfigAction = StartCoroutine(FeatureConfig.InitFromHttp(Global.patchDownloadUrl + "/FeatureConfig.xml"));
-        
-        yield return fetchConfigAction;
-        
-        // When the config enables it, every later logged exception opens a popup. Repeated runs
-        // subscribe again.
-        if(FeatureConfig.GetAsBool("//FeatureConfig/ExceptionMsgDlg/@enabled", false)){
-            Application.logMessageReceived += Title.HandleException;
-        }
-        
-        bool debugConsoleEnabled = FeatureConfig.GetAsBool("//FeatureConfig/Development/Console/@enabled", false);
-
-        var console = FindObjectOfType<Wenzil.Console.ConsoleController>();
-        if(console != null){
-            console.enabled = debugConsoleEnabled;
-            
-            if(console.ui != null){
-                string version = VersionConfig.version;
-                console.ui.SetTitleText(string.Format("VERSION: {1} [{2}]      SERVER URL: {0}     PATCH VERSION: {3}     PATCH URL: {4}", NetworkManager.GetServerUrl(ServerTypeAttribute.Type.Login), version, VersionConfig.GetTitle(), Global.patchVersion, Global.patchDownloadUrl));
-            }
-        }
+        yield return this.StartCoroutine(this.load_feature_config_coroutine());
 
         // The config and console are applied even when patching is off. Only the download part is
         // skipped.

@@ -22,8 +22,9 @@ public abstract class ServerTest : EngineTest
 		{
 			if (server == null)
 			{
+				Environment.SetEnvironmentVariable("GAME_SERVER_DATA", System.IO.Directory.CreateTempSubdirectory().FullName);
 				server = GameServerHost.Start(FreePort());
-				Environment.SetEnvironmentVariable("UNITY_HOST_MAP", "login.service.example=127.0.0.1:" + server.Port + ",patch-server.example=127.0.0.1:" + server.Port);
+				MapHosts(server.Port);
 			}
 			return server;
 		}
@@ -36,6 +37,12 @@ public abstract class ServerTest : EngineTest
 		NetworkManager.SetServerAddress(null);
 		Global.account = new Global.Account();
 		Global.loginKey = string.Empty;
+	}
+
+	// The game's host names go to the server on that port.
+	protected static void MapHosts(int port)
+	{
+		Environment.SetEnvironmentVariable("UNITY_HOST_MAP", "login.service.example=127.0.0.1:" + port + ",patch-server.example=127.0.0.1:" + port);
 	}
 
 	protected static int FreePort()

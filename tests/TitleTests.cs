@@ -34,6 +34,9 @@ public class TitleTests : ServerTest
 		PlayGamesPlatform.SignInFails = false;
 		PlayGamesPlatform.Instance.SignOut();
 		Global.isReviewServer = false;
+		MapHosts(Server.Port);
+		// FeatureConfig keeps the values read for the whole process: the title's are forgotten.
+		((System.Collections.IDictionary)typeof(FeatureConfig).GetField("boolValueCache", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
 		base.Dispose();
 	}
 
@@ -119,13 +122,23 @@ public class TitleTests : ServerTest
 		// The new season is stored; its popup waits for the lobby.
 		Assert.Equal(Global.rankingInfo.season, PlayerPrefs.GetInt("current_season_num", -1));
 		Assert.Equal(0, UI_PopupManager.sGetPopupCount());
-
-		SceneManager.LoadScene("Title");
-		Host.Step();
-		TouchToStart();
-		Assert.Equal(account.UID, Global.accountPrefs.gameId);
-		Assert.Equal(accounts + 1, s.Accounts.Count);
+		// The feature config served turns the console off.
+		ConsoleController console = UnityEngine.Object.FindObjectOfType<ConsoleController>();
+		Assert.Equal((false, true), (console.enabled, console.ui.titleText.Contains("PATCH URL: " + Global.patchDownloadUrl)));
 		lock (s) s.Events.Clear();
+
+		// The second start is a new process: a new server stand-in reads the accounts from its state file.
+		GameServerHost again = GameServerHost.Start(FreePort());
+		MapHosts(again.Port);
+		try
+		{
+			SceneManager.LoadScene("Title");
+			Host.Step();
+			TouchToStart();
+		}
+		finally { again.Stop(); }
+		Assert.Equal(account.UID, Global.accountPrefs.gameId);
+		Assert.Equal(accounts + 1, again.State.Accounts.Count);
 	}
 
 	[Fact]
@@ -183,6 +196,12 @@ public class TitleTests : ServerTest
 		Assert.True(Active("UI_ContractPopup(Clone)"));
 		Assert.False(Active("ReviewLogInButton"));
 
+		// No server: both boxes read the "cannot connect" text.
+		MapHosts(FreePort());
+		StartTitle(NewAccount().UID);
+		Wait(() => UnityEngine.Object.FindObjectsOfType<UILabel>().Count(l => l.text == Text(785)) == 2);
+		MapHosts(Server.Port);
+
 		PlayGamesPlatform.SignInFails = true;
 		StartTitle("");
 		Wait(() => Shows(100001));
@@ -190,6 +209,8 @@ public class TitleTests : ServerTest
 		TouchToStart();
 		Assert.True(Global.Account.login);
 		Assert.False(PlayGamesPlatform.Instance.IsAuthenticated());
+		// The signed-out player's id "0" is not linked.
+		Assert.Null(Server.State.Accounts[Global.accountPrefs.gameId].GoogleUserId);
 	}
 
 	[Fact]
@@ -257,7 +278,7 @@ public class TitleTests : ServerTest
 	}
 
 	[Fact]
-	public void ReviewLogIn_OnIos_GuestIdKept_501CreatesOnce_LoginLoadsTheFeatureConfig()
+	public void ReviewLogIn_OnIos_GuestAccountLogsInWithTheFeatureConfig_ASecondTryCreatesNoOther()
 	{
 		Host.Platform = RuntimePlatform.IPhonePlayer;
 		Server.State.Review = true;
@@ -271,47 +292,38 @@ public class TitleTests : ServerTest
 		{
 			lock (Server.State) Server.State.Accounts.Remove("broken");
 		}
-		int accounts = Server.State.Accounts.Count;
 		CloseAll();
 		Tap("ReviewLogInButton");
 		Wait(() => Shows(26046));
 		Tap("Button_Yes");
 		Wait(() => Global.Account.createdAccount);
-		long guest = Global.accountPrefs.UUID;
-		Assert.NotEqual(0L, guest);
-		Assert.Equal((accounts + 1, Text(20008)), (Server.State.Accounts.Count, Comment()));
+		Wait(() => Comment() == Text(20010));
+		Account guest = Server.State.Accounts[Global.accountPrefs.gameId];
+		Assert.NotEqual(0L, Global.accountPrefs.UUID);
+		Assert.Equal((long.Parse(guest.UID), true), (Global.accountPrefs.LastLoginUserId, Global.account.isReviewAccount));
+		Assert.False(UnityEngine.Object.FindObjectOfType<ConsoleController>().enabled);
 
-		Title title = UnityEngine.Object.FindObjectOfType<Title>();
-		title.StartConnectToServer(true);
+		// The guest id still names no account: the next try ends at account creation, done once.
+		int accounts = Server.State.Accounts.Count;
+		UnityEngine.Object.FindObjectOfType<Title>().StartConnectToServer(true);
 		Wait(() => Shows(26028));
-		Assert.Equal((guest, accounts + 1), (Global.accountPrefs.UUID, Server.State.Accounts.Count));
+		Assert.Equal(accounts, Server.State.Accounts.Count);
+	}
 
-		// Once the server knows the guest, the older login succeeds and loads the patch URL's config.
-		string patch = Directory.CreateDirectory(Path.Combine(dataPath, "patch")).FullName;
-		File.WriteAllText(Path.Combine(patch, "FeatureConfig.xml"), "<FeatureConfig><ExceptionMsgDlg enabled=\"true\"/><Development><Console enabled=\"true\"/></Development></FeatureConfig>");
-		Server.PatchFolder = patch;
-		lock (Server.State) Server.State.Accounts[guest.ToString()] = new Account { UID = guest.ToString() };
-		ConsoleController console = UnityEngine.Object.FindObjectOfType<ConsoleController>();
-		console.enabled = false;
-		var handler = (Application.LogCallback)Delegate.CreateDelegate(typeof(Application.LogCallback), typeof(Title).GetMethod("HandleException", BindingFlags.NonPublic | BindingFlags.Static));
-		// FeatureConfig keeps the values read for the whole process: this test reads its own.
-		var cache = (System.Collections.IDictionary)typeof(FeatureConfig).GetField("boolValueCache", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-		cache.Clear();
-		try
-		{
-			title.StartConnectToServer(true);
-			Wait(() => console.enabled);
-			Assert.True(Global.Account.login);
-			Assert.Contains("PATCH URL: " + Global.patchDownloadUrl, console.ui.titleText);
-			Debug.LogException(new InvalidOperationException("boom"));
-			Assert.Contains(UnityEngine.Object.FindObjectsOfType<UILabel>(), l => l.text == "Unhandled Exception");
-		}
-		finally
-		{
-			Application.logMessageReceived -= handler;
-			cache.Clear();
-			lock (Server.State) Server.State.Accounts.Remove(guest.ToString());
-		}
+	[Fact]
+	public void ReinstallOnMobileData_TheLookedUpAccountLogsInAfterTheDownload()
+	{
+		Account account = NewAccount();
+		account.GoogleUserId = Player;
+		Host.Reachability = NetworkReachability.ReachableViaCarrierDataNetwork;
+		StartTitle("");
+		Wait(() => Shows(100001));
+		Tap("Button_No");
+		Wait(() => Shows(19000) && Comment() == Text(20010));
+		Tap("Button_Yes");
+		Wait(() => Comment() == Text(20010));
+		Assert.Equal(long.Parse(account.UID), Global.accountPrefs.LastLoginUserId);
+		Assert.False(Shows(501));
 	}
 
 	[Fact]

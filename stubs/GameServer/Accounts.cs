@@ -89,7 +89,7 @@ namespace GameServer
 			}
 			return new
 			{
-				User = User(a), Season, SeasonSub = (int)(SeasonDay % SeasonLength / 7) + 1, SeasonDays = (int)(SeasonLength - SeasonDay % SeasonLength),
+				User = User(a), IsReviewAccount = a.Review ? 1 : 0, Season, SeasonSub = (int)(SeasonDay % SeasonLength / 7) + 1, SeasonDays = (int)(SeasonLength - SeasonDay % SeasonLength),
 				loginLiveEvent = State.LiveEvent, Attendance = new { Day = a.AttendanceDay, IsRewardToday = firstToday ? 1 : 0 },
 				ServiceCheckRewardList = rewards,
 				AttendanceEvent = ev == null ? null : new { EventIdx = ev.ID, Day = a.EventAttendanceDay, IsRewardToday = firstToday ? 1 : 0, ev.StartUnixTime, ev.EndUnixTime }
@@ -127,11 +127,12 @@ namespace GameServer
 		}
 
 		// Links the id to the account UID (for a signed-in player); an id linked to another gets 560.
+		// No player has an empty id or "0" (a signed-out Play Games user's).
 		object SetLink(string id, Func<Account, string> link, Action<Account, string> set)
 		{
 			Player();
 			Account a = Find((string)req["UID"]);
-			if (string.IsNullOrEmpty(id)) throw new Refusal(BadRequest);
+			if (string.IsNullOrEmpty(id) || id == "0") throw new Refusal(BadRequest);
 			Account owner = Linked(link, id);
 			if (owner != null && owner != a) throw new Refusal(IdLinkedToOther);
 			set(a, id);

@@ -3,7 +3,9 @@
 // server message names its player in the headers X-Uid and X-LoginKey. The reply is HTTP 200
 // with {"ReturnCode": code, "Res": {...}} (Res on 200 only). GET serves the files under Patch/, at
 // /patch/<file> or /<file>. Each message has a handler method of its name in the partial files by
-// area; it computes the reply from the message and the state in memory (ServerState).
+// area; it computes the reply from the message and the state in memory (ServerState). The state is
+// read from StateFile at start and written there after each message: the folder GAME_SERVER_DATA,
+// by default the one holding the persistent data folder (UNITY_PERSISTENT_DATA_PATH).
 using System;
 using System.IO;
 using System.Net;
@@ -23,6 +25,7 @@ namespace GameServer
 		public readonly ServerState State = new ServerState();
 		public string PatchFolder = Path.Combine(AppContext.BaseDirectory, "Patch");
 		public int Port { get; private set; }
+		public readonly string StateFile = Path.Combine(Environment.GetEnvironmentVariable("GAME_SERVER_DATA") ?? Path.GetDirectoryName(Path.GetFullPath(Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH") ?? "PersistentData")), "GameServerState.json");
 
 		readonly HttpListener listener = new HttpListener();
 		// The message being handled and its HTTP request (handlers run one at a time, under State).
@@ -38,6 +41,8 @@ namespace GameServer
 		public static GameServerHost Start(int port)
 		{
 			var host = new GameServerHost { Port = port };
+			Directory.CreateDirectory(Path.GetDirectoryName(host.StateFile));
+			if (File.Exists(host.StateFile)) JsonConvert.PopulateObject(File.ReadAllText(host.StateFile), host.State);
 			host.listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
 			host.listener.Start();
 			new Thread(host.Listen) { IsBackground = true, Name = "GameServer" }.Start();
@@ -74,7 +79,11 @@ namespace GameServer
 				else
 				{
 					string text = new StreamReader(context.Request.InputStream, Encoding.UTF8).ReadToEnd();
-					lock (State) body = Encoding.UTF8.GetBytes(Reply(path, text, context.Request).ToString(Formatting.None));
+					lock (State)
+					{
+						body = Encoding.UTF8.GetBytes(Reply(path, text, context.Request).ToString(Formatting.None));
+						File.WriteAllText(StateFile, JsonConvert.SerializeObject(State, Formatting.Indented));
+					}
 					context.Response.ContentType = "application/json; charset=utf-8";
 				}
 				if (body != null) context.Response.OutputStream.Write(body, 0, body.Length);

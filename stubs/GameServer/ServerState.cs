@@ -1,12 +1,15 @@
 // Stand-in for the game's servers: their memory. Tests may read and change it between requests.
+// The accounts and the last uid are what GameServerHost keeps in its state file.
 using System;
 using System.Collections.Generic;
+using Newtonsoft.Json;
 
 namespace GameServer
 {
+	[JsonObject(MemberSerialization.OptIn)]
 	public class ServerState
 	{
-		public readonly Dictionary<string, Account> Accounts = new Dictionary<string, Account>();
+		[JsonProperty] public readonly Dictionary<string, Account> Accounts = new Dictionary<string, Account>();
 		public readonly List<EventInfo> Events = new List<EventInfo>();
 		public object LiveEvent;		// LiveEventInfo fields, sent at game login
 		// A service check (maintenance) that ended at MaintenanceEnd: accounts made before then get its
@@ -14,18 +17,18 @@ namespace GameServer
 		public readonly List<RewardRecord> MaintenanceRewards = new List<RewardRecord>();
 		public long MaintenanceEnd;
 		public EventInfo AttendanceEvent;
-		public int MinClientVersion;	// a client bundle version (VerInfo.VC, ClientVersion) below it gets 702
+		public int MinClientVersion = int.TryParse(Environment.GetEnvironmentVariable("GAME_SERVER_MIN_CLIENT_VERSION"), out int min) ? min : 0;	// a client bundle version (VerInfo.VC, ClientVersion) below it gets 702
 		public int PatchVersion = 1;	// 0: the login reply names no patch
 		public bool Review = Environment.GetEnvironmentVariable("GAME_SERVER_REVIEW") == "1", AdsTest = true, CustomPayment, Sandbox, BragOut;
 		public long TimeOffset;			// seconds added to the clock
-		long lastUid = 100000;
+		[JsonProperty] long lastUid = 100000;
 
 		public long Now { get { return DateTimeOffset.UtcNow.ToUnixTimeSeconds() + TimeOffset; } }
 		public long Today { get { return Now / 86400; } }
 
 		public Account CreateAccount()
 		{
-			var a = new Account { UID = (++lastUid).ToString(), Created = Now };
+			var a = new Account { UID = (++lastUid).ToString(), Created = Now, Review = Review };
 			a.NickName = "Angler" + a.UID;
 			Accounts[a.UID] = a;
 			return a;
@@ -35,6 +38,7 @@ namespace GameServer
 	public class Account
 	{
 		public string UID, NickName, ProfileImgUrl = "", LoginKey, GoogleUserId, Email, FacebookId, AdTag;
+		public bool Review;	// made on a review server: a reviewer's (the review guest's) account
 		public int Level = 1, VipLevel, VipExp, Cash = 50, Gold = 3000, EcoPoint, Stamina = 30, NormalKey, GoldKey, MailUpdateTime;
 		public long StaminaChargeUTime, LastSeen, FreeNormalOpen, FreeSpecialOpen;
 		public int AttendanceDay, EventAttendanceDay;

@@ -1,5 +1,5 @@
 // Stand-in for Wenzil's in-game debug console: the controller the game turns on or off and the
-// console window whose title it sets.
+// console window whose title it sets; both logged.
 using UnityEngine;
 
 namespace Wenzil.Console
@@ -7,6 +7,9 @@ namespace Wenzil.Console
 	public class ConsoleController : MonoBehaviour
 	{
 		public ConsoleUI ui;
+
+		void OnEnable() { Debug.Log("[Console] on"); }
+		void OnDisable() { Debug.Log("[Console] off"); }
 	}
 
 	public class ConsoleUI : MonoBehaviour
@@ -16,6 +19,7 @@ namespace Wenzil.Console
 		public void SetTitleText(string text)
 		{
 			titleText = text;
+			Debug.Log("[Console] title: " + text);
 		}
 	}
 }
