@@ -9,7 +9,7 @@ public class BagTuningTests : LobbySceneTest
 	// The bag opened from the lobby at level 5, premium level 2, with items in tuning slots 2, 4 and 7.
 	public BagTuningTests()
 	{
-		Server.Tuning[account.UID] = new long[] { 0, 11, 0, 12, 0, 0, 31 };
+		account.Tuning = new long[] { 0, 11, 0, 12, 0, 0, 31 };
 		Global.account.userInfo.Level = 5;
 		Global.account.userInfo.VipLevel = 2;
 		OpenLobby();

@@ -48,8 +48,8 @@ public class CatcherTests : LobbySceneTest
 	public void RunningAndEndedPoints_CountDownWithTheirBars()
 	{
 		int now = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-		Server.CatchersOf(account).Add(new CatcherRecord { idx = 4, Type = 1, tiCatcher = 2, stTime = now - 1800, fiTime = now + 1800 });
-		Server.CatchersOf(account).Add(new CatcherRecord { idx = 5, Type = 1, tiCatcher = 2, stTime = now - 60, fiTime = now - 1 });
+		account.Catchers.Add(new CatcherRecord { idx = 4, Type = 1, tiCatcher = 2, stTime = now - 1800, fiTime = now + 1800 });
+		account.Catchers.Add(new CatcherRecord { idx = 5, Type = 1, tiCatcher = 2, stTime = now - 60, fiTime = now - 1 });
 		OpenLobby();
 		OpenList(account, 1, 0);
 		UI_CatcherListItem row = Row("Normal1");
@@ -63,8 +63,8 @@ public class CatcherTests : LobbySceneTest
 	[Fact]
 	public void LockedRows_ShowTheLevelThePremiumLevelOrThePreviousStep_AndAskNothing()
 	{
-		Server.CatchersOf(account).Add(new CatcherRecord { idx = 2, Type = 1 });
-		Server.CatchersOf(account).Add(new CatcherRecord { idx = 3, Type = 2 });
+		account.Catchers.Add(new CatcherRecord { idx = 2, Type = 1 });
+		account.Catchers.Add(new CatcherRecord { idx = 3, Type = 2 });
 		OpenLobby();
 		OpenList(account, 8, 0);
 		UI_CatcherListItem vip = Row("VIP");
@@ -110,7 +110,7 @@ public class CatcherTests : LobbySceneTest
 		Assert.Equal((1, 4), (UI_PopupManager.sGetPopupCount(), account.Cash));
 		Tap(Ask("Cash_2").Button_Yes);
 		Assert.True(Wait(() => Shows(400)));
-		Assert.Equal(("5", 1), (Row("Cash_2").jewelryLabel.text, Server.CatchersOf(account).Count));
+		Assert.Equal(("5", 1), (Row("Cash_2").jewelryLabel.text, account.Catchers.Count));
 
 		// On another player with no gems, a watched ad opens Cash_1.
 		Account other = LogIn();
@@ -119,7 +119,7 @@ public class CatcherTests : LobbySceneTest
 		OpenList(other, 12, 0);
 		Tap(Ask("Cash_1").Button_Advertisement);
 		Assert.True(Wait(() => Row("Cash_1").count.text == "Ready"));
-		Assert.Equal((CatcherInfo.eType.Cash_1, 1, 0), (Server.CatchersOf(other).Select(c => (CatcherInfo.eType)c.Type).Single(), other.AdCounts["Cacher_Open"], other.Cash));
+		Assert.Equal((CatcherInfo.eType.Cash_1, 1, 0), (other.Catchers.Select(c => (CatcherInfo.eType)c.Type).Single(), other.AdCounts["Cacher_Open"], other.Cash));
 	}
 
 	[Fact]

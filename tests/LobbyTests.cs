@@ -78,7 +78,7 @@ public class LobbyTests : LobbySceneTest
 	{
 		account.MailUpdateTime = 500;
 		Global.accountPrefs.MailLastUpdateTime = 400;
-		Server.RankingRewards[account.UID] = new RankingReward { Season = 3, Rank = 2, Cash = 100 };
+		account.RankingReward = new RankingReward { Season = 3, Rank = 2, Cash = 100 };
 		OpenLobby();
 		UILabel hint = Find("UI_Lobby/Gacha/GachaAlert").GetComponent<UILabel>();
 		// The lobby loads catcher, tuning and mail info; the badges show once all three are in.

@@ -1,5 +1,5 @@
 // Stand-in for the game's servers: the lobby's ranking reward and the world map's biggest-fish
-// records. Tests (or a caller holding the server) put a waiting reward in RankingRewards and catches
+// records. Tests (or a caller holding the server) put a waiting reward in Account.RankingReward and catches
 // in BigFishRecords; a reward is paid once, in gems.
 using System.Collections.Generic;
 using System.Linq;
@@ -11,18 +11,16 @@ namespace GameServer
 
 	public partial class GameServerHost
 	{
-		public readonly Dictionary<string, RankingReward> RankingRewards = new Dictionary<string, RankingReward>();
 		public readonly List<BigFishRecord> BigFishRecords = new List<BigFishRecord>();
 
 		// IsReceive false only tells whether a reward waits; receiving with none waiting is refused.
 		object RankingRewardReq()
 		{
 			Account a = Player();
-			RankingReward r;
-			RankingRewards.TryGetValue(a.UID, out r);
+			RankingReward r = a.RankingReward;
 			if ((bool?)req["IsReceive"] != true) return new { RewardEnabled = r != null, a.Cash };
 			if (r == null) throw new Refusal(BadRequest);
-			RankingRewards.Remove(a.UID);
+			a.RankingReward = null;
 			a.Cash += r.Cash;
 			return new { RewardEnabled = false, r.Season, r.Rank, RewardCash = r.Cash, a.Cash };
 		}

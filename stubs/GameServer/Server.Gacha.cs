@@ -3,7 +3,7 @@
 // ad on the AdFree machine, and a gold key (one draw) or gems on the Special machine, priced as the
 // client's Level table; each draw, counted per player, gives an item three times in five, then
 // gold, then a normal key. A cash gathering point opens for gems (Cash_1 also for an ad), Cash_2
-// only after Cash_1. Tuning slots hold what tests put in Tuning (the item UID per slot 1..8).
+// only after Cash_1. Tuning slots hold what tests put in Account.Tuning (the item UID per slot 1..8).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -18,11 +18,6 @@ namespace GameServer
 		public const long FreeDrawCooldown = 14400;
 		public const int DrawGold = 500;
 		static readonly int[] gachaItems = { 1001, 1002, 1003, 1004, 1005, 1006, 2001, 2002, 2003 };
-
-		// By player UID: draws made, gathering points, tuning slots.
-		public readonly Dictionary<string, int> GachaDraws = new Dictionary<string, int>();
-		public readonly Dictionary<string, List<CatcherRecord>> Catchers = new Dictionary<string, List<CatcherRecord>>();
-		public readonly Dictionary<string, long[]> Tuning = new Dictionary<string, long[]>();
 
 		// 30, 40, 50 gems by four levels; five draws cost four and a half times one.
 		public static int DrawGems(int level, int draws)
@@ -52,10 +47,9 @@ namespace GameServer
 
 			var items = new List<ItemRecord>();
 			var rewards = new List<object>();
-			int k;
-			GachaDraws.TryGetValue(a.UID, out k);
-			for (int i = 0; i < draws; ++i, ++k)
+			for (int i = 0; i < draws; ++i, ++a.GachaDraws)
 			{
+				int k = a.GachaDraws;
 				if (k % 5 == 3) { a.Gold += DrawGold; rewards.Add(new { Type = 1, Count = DrawGold }); }
 				else if (k % 5 == 4) { a.NormalKey += 1; rewards.Add(new { Type = 5, Count = 1 }); }
 				else
@@ -65,21 +59,13 @@ namespace GameServer
 					items.Add(item);
 				}
 			}
-			GachaDraws[a.UID] = k;
 			return new { ItemList = items, RewardList = rewards, a.Cash, a.Gold, a.EcoPoint, a.NormalKey, a.GoldKey, NormalFreeOpenNextUnixTime = normalFree, SpecialFreeOpenNextUnixTime = specialFree };
-		}
-
-		public List<CatcherRecord> CatchersOf(Account a)
-		{
-			List<CatcherRecord> list;
-			if (!Catchers.TryGetValue(a.UID, out list)) Catchers[a.UID] = list = new List<CatcherRecord>();
-			return list;
 		}
 
 		object CatcherInfoReq()
 		{
 			Account a = Player();
-			return new { CatcherList = CatchersOf(a), AdTodayRewardCount = AdCount(a, 6) };
+			return new { CatcherList = a.Catchers, AdTodayRewardCount = AdCount(a, 6) };
 		}
 
 		// Cash_1 (3) from level 12 for 2 gems or an ad, Cash_2 (4) from level 15 for 5 gems once Cash_1 is open.
@@ -87,7 +73,7 @@ namespace GameServer
 		{
 			Account a = Player();
 			int type = (int?)req["Type"] ?? 0;
-			List<CatcherRecord> list = CatchersOf(a);
+			List<CatcherRecord> list = a.Catchers;
 			if ((type != 3 && type != 4) || list.Any(c => c.Type == type) || (type == 4 && !list.Any(c => c.Type == 3)) || a.Level < (type == 3 ? 12 : 15)) throw new Refusal(BadRequest);
 			if ((bool?)req["IsFree"] ?? false)
 			{
@@ -101,9 +87,7 @@ namespace GameServer
 
 		object TuningInfoReq()
 		{
-			long[] slots;
-			Tuning.TryGetValue(Player().UID, out slots);
-			return new { SlotList = (slots ?? new long[0]).Select((uid, i) => new { Index = i + 1, ItemUID = uid }).Where(s => s.ItemUID != 0).ToArray() };
+			return new { SlotList = Player().Tuning.Select((uid, i) => new { Index = i + 1, ItemUID = uid }).Where(s => s.ItemUID != 0).ToArray() };
 		}
 	}
 }

@@ -1,5 +1,5 @@
 // Stand-in for the game's servers: their memory. Tests may read and change it between requests.
-// The accounts and the last uid are what GameServerHost keeps in its state file.
+// The accounts, with all each one holds, and the last uid are what GameServerHost keeps in its state file.
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;
@@ -48,11 +48,15 @@ namespace GameServer
 		public readonly Dictionary<string, long> AdOpen = new Dictionary<string, long>();
 		public readonly List<PackageRecord> Packages = new List<PackageRecord>();
 		public readonly List<ItemRecord> Items = new List<ItemRecord>();
+		public int GachaDraws;
+		public readonly List<CatcherRecord> Catchers = new List<CatcherRecord>();
+		public long[] Tuning = new long[0];		// the item UID in each tuning slot 1..8, 0 when empty
+		public RankingReward RankingReward;		// a reward waiting to be received
 	}
 
 	// The client's PackageInfo, ItemBriefInfo and Event.
 	public class PackageRecord { public int tableIndex; public long StartUnixTime; public long? EndUnixTime; }
 	public class ItemRecord { public long UID; public int tiItem; public int Count; }
-	public class RewardRecord { public int Type, tiItem, Count; }	// Type: eMailType (1 gold, 2 gems)
+	public class RewardRecord { public int Type, Count; }	// Type: eMailType (1 gold, 2 gems)
 	public class EventInfo { public int ID, Type, Value; public long StartUnixTime, EndUnixTime; }
 }
