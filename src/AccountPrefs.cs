@@ -30,19 +30,19 @@ public class AccountPrefs
 		}
 	}
 
-	public bool GuestId { get { return GetBool("GuestId", true); } set { SetBool("GuestId", value); } }
+	public bool GuestId { set { SetBool("GuestId", value); } }
 	public bool FBAuthenticated { get { return GetBool("FBAuthenticated", false); } set { SetBool("FBAuthenticated", value); } }
 	public bool PlayGamesEnabled { get { return GetBool("PlayGamesEnabled", true); } set { SetBool("PlayGamesEnabled", value); } }
-	public bool PlayGamesAuthenticated { get { return GetBool("PlayGamesAuthenticated", false); } set { SetBool("PlayGamesAuthenticated", value); } }
-	public bool PushMessageEnabled { get { return GetBool("PushMessageEnabled", true); } set { SetBool("PushMessageEnabled", value); } }
-	public bool NightPushMessageEnabled { get { return GetBool("NightPushMessageEnabled", false); } set { SetBool("NightPushMessageEnabled", value); } }
+	public bool PlayGamesAuthenticated { set { SetBool("PlayGamesAuthenticated", value); } }
+	public bool PushMessageEnabled { get { return GetBool("PushMessageEnabled", true); } }
+	public bool NightPushMessageEnabled { get { return GetBool("NightPushMessageEnabled", false); } }
 	public bool IsSoundMute { get { return GetBool("IsSoundMute", false); } set { SetBool("IsSoundMute", value); } }
 	public bool IsBGMMute { get { return GetBool("IsBGMMute", false); } set { SetBool("IsBGMMute", value); } }
 
 	// 마지막으로 확인한 서버 우편 갱신 시간
 	public int MailLastUpdateTime { get { return PlayerPrefs.GetInt("MailLastUpdateTime", 0); } set { PlayerPrefs.SetInt("MailLastUpdateTime", value); } }
-	public string pictureUrl { get { return PlayerPrefs.GetString("pictureUrl", string.Empty); } set { PlayerPrefs.SetString("pictureUrl", value ?? string.Empty); } }
-	public int UI_SelectedLocalPointId { get { return PlayerPrefs.GetInt("UI_SelectedLocalPointId", 1); } set { PlayerPrefs.SetInt("UI_SelectedLocalPointId", value); } }
+	public string pictureUrl { get { return PlayerPrefs.GetString("pictureUrl", string.Empty); } }
+	public int UI_SelectedLocalPointId { get { return PlayerPrefs.GetInt("UI_SelectedLocalPointId", 1); } }
 
 	// 포인트의 NEW 표시를 위해 계정이 마지막으로 본 레벨. 처음이면 0.
 	public int GetLastSeenLevel(string uid) { return PlayerPrefs.GetInt("LastSeenLevel_" + uid, 0); }

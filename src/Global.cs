@@ -27,7 +27,6 @@ public static class Global
 
 		public UserInfo userInfo = new UserInfo();
 		public bool isReviewAccount;
-		public string KakaoID = string.Empty;
 
 		// 새 잔액을 저장하고 변화량을 돌려줍니다 (음수면 사용).
 		public int UpdateCash(int cash)
