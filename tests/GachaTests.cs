@@ -39,7 +39,7 @@ public class GachaTests : LobbySceneTest
 
 	static string Slot(Transform root)
 	{
-		UI_GachaItem item = root.GetComponentInChildren<UI_GachaItem>(true);
+		UI_GachaItem item = root.gameObject.GetComponentInChildren<UI_GachaItem>(true);
 		string shown = item.itemIcon.gameObject.activeSelf ? item.itemName.text : item.rewardIcon.spriteName;
 		return item.widget.alpha == 1f ? shown + " " + item.count.text : "hidden";
 	}

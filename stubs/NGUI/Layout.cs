@@ -5,14 +5,11 @@ using UnityEngine;
 public class UIGrid : MonoBehaviour
 {
 	public enum Arrangement { Horizontal, Vertical }
-	public enum Sorting { None, Alphabetic, Horizontal, Vertical }
 
 	public Arrangement arrangement = Arrangement.Horizontal;
-	public Sorting sorting = Sorting.None;
 	public int maxPerLine = 0;
 	public float cellWidth = 200f;
 	public float cellHeight = 200f;
-	public bool hideInactive = true;
 
 	// The grid lays out once and turns itself off; enabling it again lays out again.
 	void Start() { Reposition(); enabled = false; }
@@ -24,11 +21,8 @@ public class UIGrid : MonoBehaviour
 		for (int i = 0; i < transform.childCount; ++i)
 		{
 			Transform t = transform.GetChild(i);
-			if (!hideInactive || (t != null && t.gameObject.activeSelf)) list.Add(t);
+			if (t != null && t.gameObject.activeSelf) list.Add(t);
 		}
-		if (sorting == Sorting.Alphabetic) list.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
-		else if (sorting == Sorting.Horizontal) list.Sort((a, b) => a.localPosition.x.CompareTo(b.localPosition.x));
-		else if (sorting == Sorting.Vertical) list.Sort((a, b) => b.localPosition.y.CompareTo(a.localPosition.y));
 
 		int x = 0, y = 0;
 		foreach (Transform t in list)
@@ -44,10 +38,6 @@ public class UIGrid : MonoBehaviour
 
 public class UIScrollView : MonoBehaviour
 {
-	public enum Movement { Horizontal, Vertical }
-
-	public Movement movement = Movement.Horizontal;
-
 	UIPanel mPanel;
 	bool mHasStart;
 	Vector3 mStartPosition;
@@ -89,18 +79,15 @@ public class UIScrollView : MonoBehaviour
 		if (!GetContentBounds(out bmin, out bmax) || bmin.x == bmax.x || bmin.y == bmax.y) return;
 
 		Vector4 clip = panel.finalClipRegion;
-		float hx = clip.z * 0.5f, hy = clip.w * 0.5f;
-		float left = bmin.x + hx, right = bmax.x - hx, bottom = bmin.y + hy, top = bmax.y - hy;
+		float hx = clip.z * 0.5f;
+		float left = bmin.x + hx, right = bmax.x - hx;
 		if (panel.clipping == UIDrawCall.Clipping.SoftClip)
 		{
 			left -= panel.clipSoftness.x;
 			right += panel.clipSoftness.x;
-			bottom -= panel.clipSoftness.y;
-			top += panel.clipSoftness.y;
 		}
 		float ox = Mathf.Lerp(left, right, x);
-		float oy = Mathf.Lerp(top, bottom, y);
-		Move(new Vector3(movement == Movement.Horizontal ? clip.x - ox : 0f, movement == Movement.Vertical ? clip.y - oy : 0f, 0f));
+		Move(new Vector3(clip.x - ox, 0f, 0f));
 	}
 
 	// Like NGUI: the panel's object moves and its clip offset moves the other way.

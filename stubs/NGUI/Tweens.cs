@@ -1,5 +1,5 @@
-// Stand-in for NGUI's tweens: UITweener (linear, played once, on unscaled time) and TweenAlpha,
-// TweenPosition, TweenScale.
+// Stand-in for NGUI's tweens: UITweener (linear, played once, on unscaled time), TweenAlpha and
+// TweenScale.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -96,14 +96,6 @@ public class TweenAlpha : UITweener
 		}
 		if (mRect != null) mRect.alpha = Mathf.Lerp(from, to, factor);
 	}
-}
-
-public class TweenPosition : UITweener
-{
-	public Vector3 from;
-	public Vector3 to;
-
-	protected override void OnUpdate(float factor, bool isFinished) { transform.localPosition = from * (1f - factor) + to * factor; }
 }
 
 public class TweenScale : UITweener

@@ -66,7 +66,7 @@ namespace UnityEngine
 		void OnEnable() { if (m_PlayOnAwake && m_audioClip != null) Play(); }
 		void OnDisable() { Stop(); }
 
-		// Audio runs on real time: Time.timeScale does not slow it, pitch does.
+		// Audio runs on real time, sped up or slowed down by pitch.
 		void Update()
 		{
 			if (!playing || m_audioClip == null) return;

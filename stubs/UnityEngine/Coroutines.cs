@@ -13,8 +13,6 @@ namespace UnityEngine
 		internal readonly float seconds;
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
-	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
 
 	public abstract class CustomYieldInstruction : IEnumerator
 	{
@@ -23,46 +21,18 @@ namespace UnityEngine
 		public bool MoveNext() { return keepWaiting; }
 		public virtual void Reset() { }
 	}
-	public sealed class WaitForSecondsRealtime : CustomYieldInstruction
-	{
-		readonly float until;
-		public WaitForSecondsRealtime(float time) { until = Time.realtimeSinceStartup + time; }
-		public override bool keepWaiting { get { return Time.realtimeSinceStartup < until; } }
-	}
-	public sealed class WaitUntil : CustomYieldInstruction
-	{
-		readonly Func<bool> predicate;
-		public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-		public override bool keepWaiting { get { return !predicate(); } }
-	}
-	public sealed class WaitWhile : CustomYieldInstruction
-	{
-		readonly Func<bool> predicate;
-		public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-		public override bool keepWaiting { get { return predicate(); } }
-	}
 
 	public class AsyncOperation : YieldInstruction
 	{
-		bool completedRaised;
 		public virtual bool isDone { get; protected set; }
 		public virtual float progress { get; protected set; }
 		public bool allowSceneActivation { get; set; } = true;
-		public int priority { get; set; }
-		public event Action<AsyncOperation> completed;
-		protected void RaiseCompleted()
-		{
-			if (completedRaised) return;
-			completedRaised = true;
-			completed?.Invoke(this);
-		}
 	}
 
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal MonoBehaviour owner;
 		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
-		internal IEnumerator root;
 		internal string rootName;
 		internal object waitingOn;
 		internal int yieldFrame;
@@ -84,7 +54,7 @@ namespace UnityEngine
 
 		internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string name)
 		{
-			var c = new Coroutine { owner = owner, root = routine, rootName = name };
+			var c = new Coroutine { owner = owner, rootName = name };
 			c.stack.Push(routine);
 			running.Add(c);
 			Advance(c);
@@ -143,12 +113,9 @@ namespace UnityEngine
 			}
 		}
 
-		static bool Ready(Coroutine c, bool endOfFrame, bool fixedStep)
+		static bool Ready(Coroutine c)
 		{
 			object w = c.waitingOn;
-			if (w is WaitForEndOfFrame) return endOfFrame;
-			if (w is WaitForFixedUpdate) return fixedStep;
-			if (endOfFrame || fixedStep) return false;
 			switch (w)
 			{
 				case null: return Time.frameCount > c.yieldFrame;
@@ -160,14 +127,14 @@ namespace UnityEngine
 			}
 		}
 
-		internal static void Resume(bool endOfFrame = false, bool fixedStep = false)
+		internal static void Resume()
 		{
 			foreach (Coroutine c in running.ToArray())
 			{
 				if (c.done) continue;
 				if (c.owner == null || !c.owner.gameObject.activeInHierarchy) { Finish(c); continue; }
 				bool ready;
-				try { ready = Ready(c, endOfFrame, fixedStep); }
+				try { ready = Ready(c); }
 				catch (Exception e) { Debug.LogException(e); Finish(c); continue; }
 				if (ready) Advance(c);
 			}

@@ -18,10 +18,7 @@ namespace UnityEngine
 		static readonly List<(Object obj, float at)> destroyQueue = new List<(Object, float)>();
 		static readonly List<Action> endOfFrame = new List<Action>();
 		static readonly Dictionary<string, Action> sceneBuilders = new Dictionary<string, Action>();
-		static readonly List<Invocation> invokes = new List<Invocation>();
 		static float fixedAccumulator;
-
-		class Invocation { public MonoBehaviour target; public string method; public float at; public float repeat; }
 
 		public static readonly List<string> OpenedUrls = new List<string>();
 		public static bool QuitRequested { get; private set; }
@@ -48,7 +45,6 @@ namespace UnityEngine
 		// ---- objects ----
 		internal static void Register(GameObject go) { objects.Add(go); }
 		internal static IEnumerable<GameObject> SceneObjects() { return objects.Where(o => !o.destroyed).ToArray(); }
-		internal static int RootIndex(GameObject go) { return objects.Where(o => o.transform.parent == null).ToList().IndexOf(go); }
 		public static GameObject[] Roots() { return objects.Where(o => !o.destroyed && o.transform.parent == null).ToArray(); }
 		internal static bool IsConstructing(GameObject go) { return constructing.Contains(go.transform.root.gameObject); }
 		internal static void BeginConstruct(GameObject root) { constructing.Add(root); }
@@ -157,21 +153,6 @@ namespace UnityEngine
 			else obj.destroyed = true;
 		}
 
-		// ---- invokes ----
-		internal static void AddInvoke(MonoBehaviour target, string method, float delay, float repeat) { invokes.Add(new Invocation { target = target, method = method, at = Time.time + delay, repeat = repeat }); }
-		internal static void CancelInvoke(MonoBehaviour target, string method) { invokes.RemoveAll(i => ReferenceEquals(i.target, target) && (method == null || i.method == method)); }
-		internal static bool IsInvoking(MonoBehaviour target, string method) { return invokes.Any(i => ReferenceEquals(i.target, target) && (method == null || i.method == method)); }
-		static void RunInvokes()
-		{
-			foreach (Invocation i in invokes.ToArray())
-			{
-				if (i.target == null) { invokes.Remove(i); continue; }
-				if (Time.time < i.at || !i.target.isActiveAndEnabled) continue;
-				if (i.repeat > 0f) i.at += i.repeat; else invokes.Remove(i);
-				Messages.Call(i.target, i.method);
-			}
-		}
-
 		// ---- the frame ----
 		public static void AtEndOfFrame(Action action) { endOfFrame.Add(action); }
 
@@ -198,16 +179,11 @@ namespace UnityEngine
 			while (fixedAccumulator >= Time.fixedDeltaTime && steps++ < 10)
 			{
 				fixedAccumulator -= Time.fixedDeltaTime;
-				Time.inFixedTimeStep = true;
 				Each("FixedUpdate", c => c.started && Live(c));
-				Time.inFixedTimeStep = false;
-				Coroutines.Resume(fixedStep: true);
 			}
 			Each("Update", c => c.started && Live(c));
 			Coroutines.Resume();
-			RunInvokes();
 			Each("LateUpdate", c => c.started && Live(c));
-			Coroutines.Resume(endOfFrame: true);
 			foreach (Action a in endOfFrame.ToArray()) { endOfFrame.Remove(a); try { a(); } catch (Exception e) { Debug.LogException(e); } }
 			foreach (var d in destroyQueue.ToArray())
 			{
@@ -247,7 +223,7 @@ namespace UnityEngine
 			for (int pass = 0; pass < 10 && Roots().Length > 0; ++pass)
 				foreach (GameObject go in Roots()) DestroyNow(go);
 			objects.Clear(); allComponents.Clear(); constructing.Clear(); destroyQueue.Clear();
-			endOfFrame.Clear(); invokes.Clear(); sceneBuilders.Clear(); OpenedUrls.Clear();
+			endOfFrame.Clear(); sceneBuilders.Clear(); OpenedUrls.Clear();
 			Coroutines.Clear();
 			Time.Reset(); Input.Reset(); fixedAccumulator = 0f; QuitRequested = false;
 			SceneManagement.SceneManager.Reset();

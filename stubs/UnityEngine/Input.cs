@@ -1,19 +1,15 @@
 // Stand-in for the Unity engine: Input, fed by the host's console (mouse, touches, keys).
 using System.Collections.Generic;
-using System.Linq;
 
 namespace UnityEngine
 {
 	public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
-	public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, Mouse0 = 323, Mouse1 = 324, Mouse2 = 325 }
+	public enum KeyCode { Escape = 27 }
 
 	public struct Touch
 	{
 		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
-		public Vector2 deltaPosition { get; set; }
-		public float deltaTime { get; set; }
-		public int tapCount { get; set; }
 		public TouchPhase phase { get; set; }
 	}
 
@@ -31,26 +27,16 @@ namespace UnityEngine
 		public static bool GetMouseButtonUp(int button) { return up[button]; }
 		public static int touchCount { get { return touchList.Count; } }
 		public static Touch[] touches { get { return touchList.ToArray(); } }
-		public static Touch GetTouch(int index) { return touchList[index]; }
-		public static bool touchSupported { get { return Application.isMobilePlatform; } }
 		public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return keysDown.Contains(key); }
-		public static bool GetKey(KeyCode key) { return keysDown.Contains(key); }
-		public static bool GetButtonDown(string name) { return Button(name, down); }
 		public static bool GetButtonUp(string name) { return Button(name, up); }
-		public static bool GetButton(string name) { return Button(name, held); }
 		static bool Button(string name, bool[] state)
 		{
 			switch (name)
 			{
 				case "Fire1": return state[0];
-				case "Fire2": return state[1];
-				case "Fire3": return state[2];
-				case "Cancel": return state == held ? keysDown.Contains(KeyCode.Escape) : keysDown.Contains(KeyCode.Escape);
 				default: return false;
 			}
 		}
-		public static float GetAxis(string name) { return 0f; }
 
 		// ---- fed by the host ----
 		public static void SetMousePosition(Vector3 position) { mouse = position; }
@@ -61,8 +47,8 @@ namespace UnityEngine
 		public static void SetTouch(int fingerId, TouchPhase phase, Vector2 position)
 		{
 			int i = touchList.FindIndex(t => t.fingerId == fingerId);
-			var touch = new Touch { fingerId = fingerId, phase = phase, position = position, tapCount = 1 };
-			if (i >= 0) { touch.deltaPosition = position - touchList[i].position; touchList[i] = touch; }
+			var touch = new Touch { fingerId = fingerId, phase = phase, position = position };
+			if (i >= 0) touchList[i] = touch;
 			else touchList.Add(touch);
 			// As Unity's simulateMouseWithTouches: the first finger also drives the mouse.
 			if (fingerId != 0) return;
@@ -91,7 +77,7 @@ namespace UnityEngine
 			for (int i = 0; i < touchList.Count; i++)
 			{
 				Touch t = touchList[i];
-				if (t.phase == TouchPhase.Began || t.phase == TouchPhase.Moved) { t.phase = TouchPhase.Stationary; t.deltaPosition = Vector2.zero; touchList[i] = t; }
+				if (t.phase == TouchPhase.Began || t.phase == TouchPhase.Moved) { t.phase = TouchPhase.Stationary; touchList[i] = t; }
 			}
 		}
 		internal static void Reset()

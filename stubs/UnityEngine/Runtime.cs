@@ -10,34 +10,24 @@ namespace UnityEngine
 	{
 		public static float time { get; private set; }
 		public static float deltaTime { get; private set; }
-		public static float unscaledTime { get; private set; }
 		public static float unscaledDeltaTime { get; private set; }
-		public static float timeScale { get; set; } = 1f;
 		public static float fixedDeltaTime { get; set; } = 0.02f;
-		public static float fixedTime { get { return time; } }
 		public static float realtimeSinceStartup { get; private set; }
-		public static float timeSinceLevelLoad { get { return time - levelLoadTime; } }
 		public static int frameCount { get; private set; }
-		public static bool inFixedTimeStep { get; internal set; }
-		static float levelLoadTime;
 
 		internal static void Advance(float dt)
 		{
 			frameCount++;
 			unscaledDeltaTime = dt;
-			unscaledTime += dt;
 			realtimeSinceStartup += dt;
-			deltaTime = dt * timeScale;
+			deltaTime = dt;
 			time += deltaTime;
 		}
-		internal static void LevelLoaded() { levelLoadTime = time; }
-		internal static void Reset() { time = deltaTime = unscaledTime = unscaledDeltaTime = realtimeSinceStartup = levelLoadTime = 0f; frameCount = 0; timeScale = 1f; fixedDeltaTime = 0.02f; }
+		internal static void Reset() { time = deltaTime = unscaledDeltaTime = realtimeSinceStartup = 0f; frameCount = 0; fixedDeltaTime = 0.02f; }
 	}
 
 	public static class Debug
 	{
-		public static bool isDebugBuild { get { return true; } }
-
 		static void Write(LogType type, object message, string stackTrace = null)
 		{
 			string text = message == null ? "Null" : message.ToString();
@@ -45,57 +35,32 @@ namespace UnityEngine
 			Application.RaiseLog(text, stackTrace, type);
 		}
 		public static void Log(object message) { Write(LogType.Log, message); }
-		public static void Log(object message, Object context) { Write(LogType.Log, message); }
 		public static void LogFormat(string format, params object[] args) { Write(LogType.Log, string.Format(format, args)); }
 		public static void LogWarning(object message) { Write(LogType.Warning, message); }
-		public static void LogWarning(object message, Object context) { Write(LogType.Warning, message); }
-		public static void LogWarningFormat(string format, params object[] args) { Write(LogType.Warning, string.Format(format, args)); }
 		public static void LogError(object message) { Write(LogType.Error, message); }
-		public static void LogError(object message, Object context) { Write(LogType.Error, message); }
 		public static void LogErrorFormat(string format, params object[] args) { Write(LogType.Error, string.Format(format, args)); }
 		public static void LogException(Exception exception) { Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message, exception.StackTrace ?? ""); }
-		public static void LogException(Exception exception, Object context) { LogException(exception); }
-		public static void Assert(bool condition) { if (!condition) Write(LogType.Assert, "Assertion failed"); }
-		public static void Assert(bool condition, object message) { if (!condition) Write(LogType.Assert, message); }
-		public static void DrawLine(Vector3 start, Vector3 end) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f) { }
-		public static void DrawRay(Vector3 start, Vector3 dir) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0f) { }
 	}
 
 	public static class Application
 	{
 		public delegate void LogCallback(string condition, string stackTrace, LogType type);
 		public static event LogCallback logMessageReceived;
-		public static event LogCallback logMessageReceivedThreaded;
 		internal static void RaiseLog(string condition, string stackTrace, LogType type)
 		{
-			if (logMessageReceived == null && logMessageReceivedThreaded == null) return;
+			if (logMessageReceived == null) return;
 			stackTrace = stackTrace ?? Environment.StackTrace;
 			logMessageReceived?.Invoke(condition, stackTrace, type);
-			logMessageReceivedThreaded?.Invoke(condition, stackTrace, type);
 		}
 
 		public static RuntimePlatform platform { get { return Host.Platform; } }
 		public static bool isMobilePlatform { get { return Host.Platform == RuntimePlatform.Android || Host.Platform == RuntimePlatform.IPhonePlayer; } }
-		public static bool isEditor { get { return Host.Platform == RuntimePlatform.WindowsEditor || Host.Platform == RuntimePlatform.OSXEditor || Host.Platform == RuntimePlatform.LinuxEditor; } }
-		public static bool isPlaying { get { return true; } }
-		public static bool isFocused { get { return true; } }
 		public static string persistentDataPath
 		{
 			get { Directory.CreateDirectory(Host.PersistentDataPath); return Host.PersistentDataPath; }
 		}
-		public static string temporaryCachePath { get { string p = Path.Combine(persistentDataPath, "Cache"); Directory.CreateDirectory(p); return p; } }
-		public static string dataPath { get { return AppContext.BaseDirectory; } }
-		public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
 		public static NetworkReachability internetReachability { get { return Host.Reachability; } }
 		public static SystemLanguage systemLanguage { get { return Host.Language; } }
-		public static string version { get { return "1.0"; } }
-		public static string unityVersion { get { return "stand-in"; } }
-		public static string productName { get { return "Game"; } }
-		public static string identifier { get { return "com.example.game"; } }
-		public static int targetFrameRate { get; set; } = -1;
-		public static bool runInBackground { get; set; }
 
 		public static void OpenURL(string url)
 		{
@@ -109,22 +74,16 @@ namespace UnityEngine
 	{
 		public static Color color { get; set; } = Color.white;
 		public static void DrawLine(Vector3 from, Vector3 to) { }
-		public static void DrawRay(Vector3 from, Vector3 direction) { }
-		public static void DrawSphere(Vector3 center, float radius) { }
-		public static void DrawWireSphere(Vector3 center, float radius) { }
-		public static void DrawWireCube(Vector3 center, Vector3 size) { }
 	}
 
 	public static class ScreenCapture
 	{
 		/// <summary>Writes a blank screen-sized PNG at the end of the frame; a relative name goes
 		/// to the persistent data folder.</summary>
-		public static void CaptureScreenshot(string filename) { CaptureScreenshot(filename, 1); }
-		public static void CaptureScreenshot(string filename, int superSize)
+		public static void CaptureScreenshot(string filename)
 		{
 			string path = Path.IsPathRooted(filename) ? filename : Path.Combine(Application.persistentDataPath, filename);
-			int scale = Math.Max(1, superSize);
-			Host.AtEndOfFrame(() => File.WriteAllBytes(path, Png.Blank(Screen.width * scale, Screen.height * scale)));
+			Host.AtEndOfFrame(() => File.WriteAllBytes(path, Png.Blank(Screen.width, Screen.height)));
 		}
 	}
 

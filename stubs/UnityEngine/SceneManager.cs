@@ -3,14 +3,9 @@ using System;
 
 namespace UnityEngine.SceneManagement
 {
-	public enum LoadSceneMode { Single = 0, Additive = 1 }
-
 	public struct Scene
 	{
 		public string name { get; internal set; }
-		public int buildIndex { get; internal set; }
-		public bool isLoaded { get { return !string.IsNullOrEmpty(name); } }
-		public bool IsValid() { return isLoaded; }
 	}
 
 	public static class SceneManager
@@ -18,19 +13,15 @@ namespace UnityEngine.SceneManagement
 		static Scene active;
 		static string pendingScene;
 		static SceneLoadOperation pendingAsync;
-		static int loadCount;
 
-		public static event Action<Scene, LoadSceneMode> sceneLoaded;
 		public static Scene GetActiveScene() { return active; }
 
-		public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
-		public static void LoadScene(string sceneName, LoadSceneMode mode)
+		public static void LoadScene(string sceneName)
 		{
 			if (!Check(sceneName)) return;
 			pendingScene = sceneName;
 		}
-		public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
-		public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
+		public static AsyncOperation LoadSceneAsync(string sceneName)
 		{
 			if (!Check(sceneName)) return null;
 			pendingAsync = new SceneLoadOperation(sceneName);
@@ -65,13 +56,11 @@ namespace UnityEngine.SceneManagement
 		static void Load(string name)
 		{
 			Host.Print("[Scene] " + name);
-			active = new Scene { name = name, buildIndex = ++loadCount };
+			active = new Scene { name = name };
 			Host.BuildScene(name);
-			Time.LevelLoaded();
-			sceneLoaded?.Invoke(active, LoadSceneMode.Single);
 		}
 
-		internal static void Reset() { active = default(Scene); pendingScene = null; pendingAsync = null; loadCount = 0; sceneLoaded = null; }
+		internal static void Reset() { active = default(Scene); pendingScene = null; pendingAsync = null; }
 
 		// Loads over a few frames; progress holds at 0.9 while allowSceneActivation is false.
 		sealed class SceneLoadOperation : AsyncOperation
@@ -89,7 +78,6 @@ namespace UnityEngine.SceneManagement
 			{
 				progress = 1f;
 				isDone = true;
-				RaiseCompleted();
 			}
 		}
 	}

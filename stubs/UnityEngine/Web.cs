@@ -55,13 +55,7 @@ namespace UnityEngine
 			request = UnityWebRequest.Get(url);
 			request.SendWebRequest();
 		}
-		public WWW(string url, byte[] postData)
-		{
-			request = new UnityWebRequest(url, UnityWebRequest.kHttpVerbPOST, new DownloadHandlerBuffer(), new UploadHandlerRaw(postData) { contentType = "application/x-www-form-urlencoded" });
-			request.SendWebRequest();
-		}
 
-		public float progress { get { return request.downloadProgress; } }
 		public override bool keepWaiting { get { return !request.isDone; } }
 
 		// Null on success; "404 Not Found" for an HTTP error status; the failure's message otherwise.
@@ -171,7 +165,6 @@ namespace UnityEngine.Networking
 			Interlocked.Increment(ref pending);
 			var op = new UnityWebRequestAsyncOperation(this);
 			Task.Run(RunAsync);
-			op.WatchForCompletion();
 			return op;
 		}
 
@@ -244,16 +237,6 @@ namespace UnityEngine.Networking
 		internal UnityWebRequestAsyncOperation(UnityWebRequest request) { webRequest = request; }
 
 		public override bool isDone { get { return webRequest.isDone; } }
-		public override float progress { get { return webRequest.isDone ? 1f : Math.Max(0f, webRequest.downloadProgress); } }
-
-		internal void WatchForCompletion()
-		{
-			Host.AtEndOfFrame(() =>
-			{
-				if (webRequest.isDone) RaiseCompleted();
-				else WatchForCompletion();
-			});
-		}
 	}
 
 	public class DownloadHandler

@@ -1,5 +1,5 @@
-// Stand-in for the Facebook SDK for Unity (Facebook.Unity): Init, log-in and log-out of a local
-// player. The access token is kept on the device (PlayerPrefs) as the SDK keeps it.
+// Stand-in for the Facebook SDK for Unity (Facebook.Unity): Init and log-in of a local player.
+// The access token is kept on the device (PlayerPrefs) as the SDK keeps it.
 // FACEBOOK_LOGIN=fail (or LogInFails) makes log-in fail.
 using System;
 using System.Collections.Generic;
@@ -63,7 +63,5 @@ namespace Facebook.Unity
 			else AccessToken.CurrentAccessToken = result.AccessToken = AccessToken.Local();
 			callback?.Invoke(result);
 		}
-
-		public static void LogOut() { AccessToken.CurrentAccessToken = null; }
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for the Google Analytics v4 plugin: keeps the user id and whether a session started.
+// Stand-in for the Google Analytics v4 plugin: keeps the user id and logs the session start.
 using UnityEngine;
 
 public class GoogleAnalyticsV4
@@ -6,7 +6,6 @@ public class GoogleAnalyticsV4
 	public static readonly GoogleAnalyticsV4 instance = new GoogleAnalyticsV4();
 
 	public string userId;
-	public bool sessionStarted;
 
 	public void SetUserIDOverride(string userId)
 	{
@@ -15,7 +14,6 @@ public class GoogleAnalyticsV4
 
 	public void StartSession()
 	{
-		sessionStarted = true;
 		Debug.Log("[GoogleAnalyticsV4] session of " + userId);
 	}
 }

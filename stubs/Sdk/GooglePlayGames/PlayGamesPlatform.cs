@@ -120,10 +120,9 @@ namespace GooglePlayGames
 
 		public string id { get; set; }
 		public TimeScope timeScope { get; set; }
-		public string[] userFilter { get; private set; }
 		public IScore localUserScore { get; private set; }
 
-		public void SetUserFilter(string[] userIDs) { userFilter = userIDs; }
+		public void SetUserFilter(string[] userIDs) { }
 
 		public void LoadScores(Action<bool> callback)
 		{
@@ -140,7 +139,7 @@ namespace GooglePlayGames
 
 namespace GooglePlayGames.BasicApi
 {
-	public enum UIStatus { Valid = 1, InternalError = -2, NotAuthorized = -3 }
+	public enum UIStatus { Valid = 1, NotAuthorized = -3 }
 	public enum CommonStatusCodes { Success = 0 }
 
 	public struct PlayGamesClientConfiguration

@@ -4,8 +4,8 @@ using System;
 
 namespace UnityEngine.Advertisements
 {
-	public enum ShowResult { Failed, Skipped, Finished }
-	public enum PlacementState { Ready, NotAvailable, Disabled, Waiting, NoFill }
+	public enum ShowResult { Finished }
+	public enum PlacementState { Ready, NotAvailable }
 
 	public class ShowOptions
 	{
@@ -18,11 +18,9 @@ namespace UnityEngine.Advertisements
 		const int playFrames = 3;
 
 		public static bool isInitialized { get; private set; }
-		public static bool testMode { get; private set; }
 
 		public static void Initialize(string gameId, bool testMode)
 		{
-			Advertisement.testMode = testMode;
 			isInitialized = true;
 		}
 

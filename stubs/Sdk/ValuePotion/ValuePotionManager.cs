@@ -1,5 +1,5 @@
-// Stand-in for the ValuePotion SDK (analytics and interstitial ads): events and user settings are
-// logged and kept; no interstitial opens, so its events are never raised.
+// Stand-in for the ValuePotion SDK (analytics and interstitial ads): events are logged and kept,
+// user settings logged; no interstitial opens, so its events are never raised.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -8,8 +8,6 @@ public class ValuePotionManager
 {
 	public static readonly ValuePotionManager instance = new ValuePotionManager();
 	public static readonly List<string> trackedEvents = new List<string>();
-	public static readonly Dictionary<string, string> user = new Dictionary<string, string>();
-	public static bool initialized;
 
 	public string Android_ClientId, Android_SecretKey, iOS_ClientId, iOS_SecretKey;
 
@@ -18,7 +16,6 @@ public class ValuePotionManager
 
 	public static void Initialize()
 	{
-		initialized = true;
 	}
 
 	public static void TrackEvent(string category, string action, string label = "", double value = 1.0)
@@ -37,7 +34,6 @@ public class ValuePotionManager
 
 	static void SetUser(string key, string value)
 	{
-		user[key] = value;
 		Debug.Log("[ValuePotion] user " + key + " = " + value);
 	}
 }
