@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -47,6 +49,9 @@ public class AccountPrefs
 	// 포인트의 NEW 표시를 위해 계정이 마지막으로 본 레벨. 처음이면 0.
 	public int GetLastSeenLevel(string uid) { return PlayerPrefs.GetInt("LastSeenLevel_" + uid, 0); }
 	public void SetLastSeenLevel(string uid, int level) { PlayerPrefs.SetInt("LastSeenLevel_" + uid, level); }
+	// 아직 열어 보지 않은 NEW 포인트 (스테이지 테이블 아이디).
+	public List<int> GetNewStages(string uid) { return PlayerPrefs.GetString("NewStages_" + uid, string.Empty).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(id => int.Parse(id, CultureInfo.InvariantCulture)).ToList(); }
+	public void SetNewStages(string uid, List<int> stages) { PlayerPrefs.SetString("NewStages_" + uid, string.Join(",", stages)); }
 
 	// "오늘 하루 보지 않기"를 누른 시간. 없으면 DateTime.MinValue.
 	public DateTime GetLastPromotionDeniedTime(int promotionIndex) { return GetLastPromotionDeniedTime(promotionIndex.ToString(CultureInfo.InvariantCulture)); }

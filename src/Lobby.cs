@@ -87,7 +87,22 @@ public class Lobby : MonoBehaviour
 	public void OpenMailPopup() { UI_PopupManager.sOpen("UI/UI_MailPopup"); }
 	public void OpenGachaPopup() { UI_PopupManager.sOpen("UI/UI_GachaPopup"); }
 	public void OpenNormalShopPopup() { UI_PopupManager.sOpen("UI/UI_NormalShopPopup"); }
-	public void OpenMyBagPopup() { UI_PopupManager.sOpen("UI/UI_MyBagPopup").GetComponentInChildren<UI_BagTuningSlot>().OpenBagTuningSlot(); }
+	// 가방을 열면 튜닝 슬롯을 맞추고, 튜닝 정보가 채운 슬롯마다 그 아이템을 놓습니다.
+	public void OpenMyBagPopup()
+	{
+		UI_BagTuningSlot bag = UI_PopupManager.sOpen("UI/UI_MyBagPopup").GetComponentInChildren<UI_BagTuningSlot>();
+		bag.OpenBagTuningSlot();
+		for (int slotIndex = 1; slotIndex <= 8; ++slotIndex)
+		{
+			Delta.Protocol.TuningInfoRes.Slot slot = TuningDataManager.kInstance.GetTuningInfoToSlotIndex(slotIndex);
+			if (null != slot)
+			{
+				UI_Item item = new GameObject("UI_Item").AddComponent<UI_Item>();
+				item.item.ID = slot.ItemUID;
+				bag.SetPositionTuningItem(item);
+			}
+		}
+	}
 	public void OpenCatcherListPopup() { UI_PopupManager.sOpen("UI/UI_CatcherListPopup"); }
 	public void OpenTuningPopup() { UI_PopupManager.sOpen("UI/UI_TuningPopup"); }
 	public void OpenDailyEventPopup() { UI_PopupManager.sOpen("UI/UI_DailyEventPopup"); }

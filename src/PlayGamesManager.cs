@@ -464,7 +464,7 @@ public class PlayGamesManager : kSingletonPersistent<PlayGamesManager>
     /// <summary>
     /// Set current Google User ID to the game ID based on PlayGamesPlatform.Instance.GetUserId() and PlayGamesLocalUser.Email.
     /// </summary>
-    public void SetGameId(Action<bool> callback)
+    public void SetGameId(Action<bool> callback = null)
     {
         StartCoroutine(SetGameIdCoroutine(callback));
     }

@@ -542,7 +542,7 @@ public class UI_Lobby : MonoBehaviour
 
 		if (isAuthenticated == true) {
 			// 플레이 게임즈 API를 통해 현재 유저의 ID를 가져와 GameID로 설정합니다.
-			kSingletonPersistent<PlayGamesManager>.Instance.SetGameId(null);
+			kSingletonPersistent<PlayGamesManager>.Instance.SetGameId();
 		}
 	}
 

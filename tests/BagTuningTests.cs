@@ -33,7 +33,7 @@ public class BagTuningTests : LobbySceneTest
 	[Fact]
 	public void OpeningTheBag_ShowsEachSlotOpenOrLockedOneSlotPerFrame()
 	{
-		Assert.Equal(("001", "111"), (Shown(0), Shown(1)));
+		Assert.Equal(("001", "111"), (Shown(0), Shown(4)));
 		Host.RunFor(0.3f);
 
 		string[] expected = { "001", "000", "111", "000", "001", "111", "000", "111" };
@@ -46,11 +46,10 @@ public class BagTuningTests : LobbySceneTest
 	[Fact]
 	public void TuningItems_GoToTheirSlotReplaceTheOneThereAndReset()
 	{
-		UI_Item first = Item(11), second = Item(11), other = Item(12);
-		Assert.Null(bag.GetTuningItem());
-		bag.SetPositionTuningItem(other);
-		Assert.Same(other, bag.GetTuningItem());
-		bag.SetPositionTuningItem(first);
+		// Opening the bag put each tuned item under its slot.
+		Assert.Equal(new[] { 0, 1, 0, 1, 0, 0, 1, 0 }, bag.tuneSlotTrans.Select(slot => slot.childCount));
+		UI_Item first = bag.GetTuningItem(), second = Item(11);
+		Assert.Equal((11L, bag.tuneSlotTrans[1]), (first.item.ID, first.transform.parent));
 		bag.SetPositionTuningItem(second);
 		Host.Step();
 		Assert.True(first == null);
@@ -66,7 +65,7 @@ public class BagTuningTests : LobbySceneTest
 		Host.Step();
 		Assert.Equal(((Transform)null, true, 0), (second.transform.parent, bag.tuneOpenHelpText[1].gameObject.activeSelf, bag.tuneSlotTrans[1].childCount));
 		Assert.True(second != null);
-		Assert.Same(other, bag.GetTuningItem());
+		Assert.Equal(12L, bag.GetTuningItem().item.ID);
 
 		var errors = Errors();
 		bag.SetPositionTuningItem(null);

@@ -4,11 +4,12 @@ using Xunit;
 
 public class GachaTests : LobbySceneTest
 {
-	// The lobby's gacha machine, after the lobby has loaded.
+	// The lobby's gacha machine, after the lobby has loaded; it asks for its keys and free times on its first frame.
 	public GachaTests()
 	{
 		OpenLobby();
 		Tap("UI_Lobby/Gacha");
+		Host.Step();
 	}
 
 	static UI_GachaResultPopup Result { get { return Object.FindObjectOfType<UI_GachaResultPopup>(); } }
@@ -102,22 +103,31 @@ public class GachaTests : LobbySceneTest
 	}
 
 	[Fact]
-	public void TooFewGems_AskToCharge_TheRepeatUsesKeysBeforeGems_AndAFailedRepeatCloses()
+	public void SpecialOnce_FreeThenGoldKeysThenGems_TooFewGemsAskToCharge_AndAFailedRepeatCloses()
 	{
-		// At level 15 (the last level row) with 50 gems: five draws ask to charge, and Yes opens the charge shop.
+		// At level 15 (the last level row) with 50 gems and two gold keys: five draws ask to charge, and Yes opens the charge shop.
 		account.Level = Global.account.userInfo.Level = 15;
-		account.GoldKey = 1;
+		account.GoldKey = 2;
 		Tap("UI_GachaPopup(Clone)/SpecialFiveTimes");
 		Tap("UI_MessagePopup(Clone)/Button_Yes");
 		Assert.NotNull(Object.FindObjectOfType<UI_ChargeShopPopup>());
 		UI_PopupManager.sClose();
 
-		// One draw for 50 gems; the repeat takes the gold key, then asks to charge with none left.
+		// The free draw takes neither gems nor keys.
 		UI_GachaResultPopup popup = Draw("SpecialOnce");
-		Assert.Equal(("Draw Once More Icon_GoldKey x1", -120f, 0), (BuyButton(popup), popup.okButton.transform.localPosition.x, account.Cash));
+		Assert.Equal(("Draw Once More Icon_GoldKey x1", -120f, 2, 50), (BuyButton(popup), popup.okButton.transform.localPosition.x, account.GoldKey, account.Cash));
+		Tap(popup.okButton);
+
+		// Then a gold key, and the repeat takes the next.
+		popup = Draw("SpecialOnce");
 		Tap(popup.buyButton);
 		Ready();
-		Assert.Equal(("Draw Once More Icon_Cash x50", 0, 0), (BuyButton(popup), account.GoldKey, account.Cash));
+		Assert.Equal(("Draw Once More Icon_Cash x50", 0, 50), (BuyButton(popup), account.GoldKey, account.Cash));
+		Tap(popup.okButton);
+
+		// The machine knows the keys are gone: 50 gems, then the repeat asks to charge.
+		popup = Draw("SpecialOnce");
+		Assert.Equal(0, account.Cash);
 		Tap(popup.buyButton);
 		Assert.Equal((3, 0), (UI_PopupManager.sGetPopupCount(), account.Cash));
 		Tap("UI_MessagePopup(Clone)/Button_No");

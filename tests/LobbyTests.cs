@@ -203,6 +203,7 @@ public class LobbyTests : LobbySceneTest
 			}
 			Assert.StartsWith("tapped", Tap("UI_Lobby/" + p[0]));
 			Assert.True(Find(popup) != null, popup);
+			Host.Step();
 			if (hasIcon)
 			{
 				// The pond has no badge to clear, and the shop's follows the item-buy event.

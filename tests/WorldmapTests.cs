@@ -77,24 +77,28 @@ public class WorldmapTests : LobbySceneTest
 	}
 
 	[Fact]
-	public void NewMarks_ShowOnThePointsANewLevelOpensUntilOpenedAndPerAccount()
+	public void NewMarks_ShowOnThePointsANewLevelOpensUntilOpenedAcrossStartsAndPerAccount()
 	{
-		NewStages.Clear();
 		OpenLobby(true);
 		Assert.Equal("10000", NewMarks(1, 2, 3, 4, 6));
 		Point(1).ClickedLocal();
 		Close();
-		// The next start: the list is new, the level seen is kept.
-		NewStages.Clear();
+		Global.account.userInfo.Level = 3;
 		Reload();
-		Assert.Equal("0", NewMarks(1));
+		Assert.Equal("01", NewMarks(1, 2));
 
+		// The next start, at level 5: Point2 was not opened and keeps its mark; opening Point3 clears it for good.
+		NewStages.Clear();
 		Global.account.userInfo.Level = 5;
 		Reload();
 		Assert.Equal("01101", NewMarks(1, 2, 3, 4, 6));
+		Point(3).ClickedLocal();
+		Close();
+		NewStages.Clear();
+		Reload();
+		Assert.Equal("01001", NewMarks(1, 2, 3, 4, 6));
 
 		// Another account on the device has not seen its first level yet.
-		NewStages.Clear();
 		LogIn();
 		Reload();
 		Assert.Equal("100", NewMarks(1, 2, 3));

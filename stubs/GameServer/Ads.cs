@@ -80,7 +80,7 @@ namespace GameServer
 		object GachaInfoReq()
 		{
 			Account a = Player();
-			return new { FreeNormalOpenUTime = a.FreeNormalOpen, FreeSpecialNormalOpenUTime = a.FreeSpecialOpen, AdFreeOpenNextUnixTime = AdOpen(a, 5), AdTodayRewardCount = AdCount(a, 5) };
+			return new { FreeNormalOpenUTime = a.FreeNormalOpen, FreeSpecialNormalOpenUTime = a.FreeSpecialOpen, AdFreeOpenNextUnixTime = AdOpen(a, 5), AdTodayRewardCount = AdCount(a, 5), a.GoldKey };
 		}
 	}
 }

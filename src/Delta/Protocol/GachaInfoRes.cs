@@ -9,5 +9,6 @@ namespace Delta.Protocol
 		public int FreeSpecialNormalOpenUTime;
 		public long AdFreeOpenNextUnixTime;
 		public int AdTodayRewardCount;
+		public int GoldKey;
 	}
 }

@@ -18,6 +18,6 @@ namespace Delta.Protocol
 
 		public int Machine; // eMachine
 		public int Button; // eButton
-		public int PriceType; // 1 for Normal and AdFree, 2 gold key, 4 gems
+		public int PriceType; // 1 free (Normal, AdFree and Special's free draw), 2 gold key, 4 gems
 	}
 }
