@@ -265,9 +265,9 @@ public class AdsManager : kSingletonPersistent<AdsManager>
 
         ValuePotionManager.TrackEvent("Ad", type.ToString(), string.Empty, 1.0);
 
-        // This waits with no timeout. If the placement never becomes ready, the circle stays up
-        // and resultCallback is never called.
-        while(Advertisement.IsReady("rewardedVideo") == false)
+        // Waits at most 10 seconds; a placement still not ready then reports false below.
+        float waitEndTime = Time.realtimeSinceStartup + 10f;
+        while(Advertisement.IsReady("rewardedVideo") == false && Time.realtimeSinceStartup < waitEndTime)
         {
             yield return null;
         }

@@ -36,11 +36,12 @@ public static class FeatureConfig
 	{
 		if (xmlData == null) return;
 
-		doc = new XmlDocument();
+		XmlDocument parsed = new XmlDocument();
 		// A null resolver stops the parser from fetching external entities.
-		doc.XmlResolver = null;
+		parsed.XmlResolver = null;
 		try {
-			doc.LoadXml (xmlData);
+			parsed.LoadXml (xmlData);
+			doc = parsed;
 		} catch (Exception e) {
 			Debug.LogError("FeatureConfig xml parsing is failed.");
 			Debug.LogError("Exception: {0}" + e.Message);

@@ -34,7 +34,7 @@ public class MuteApplier : MonoBehaviour
 	private void Update()
 	{
 		// Polls each frame so mute setting changes apply to already-playing sources.
-		if( wasMuted != IsMuted() )
+		if( audioSource != null && wasMuted != IsMuted() )
 		{
 			audioSource.mute = IsMuted();
 			wasMuted = IsMuted();

@@ -40,10 +40,16 @@ public class PlayGamesManager : kSingletonPersistent<PlayGamesManager>
     /// </summary>
     private Dictionary<string, ILeaderboard> leaderboards { get; set; } = null;
 
+    /// <summary>
+    /// The cumulative score last sent to each leaderboard in this session, so a report made before
+    /// the reload after the previous one still adds to it.
+    /// </summary>
+    private Dictionary<string, long> reportedScores { get; set; } = null;
    
     private void Awake()
     {
         leaderboards = new Dictionary<string, ILeaderboard>();
+        reportedScores = new Dictionary<string, long>();
     }
 
     /// <summary>
@@ -204,10 +210,28 @@ public class PlayGamesManager : kSingletonPersistent<PlayGamesManager>
     /// <param name="board">점수를 전송할 리더보드 ID</param>
     public void ReportScore(long score, string board)
     {
-        // The score is cumulative: the given score is added to the last loaded local score. If
-        // that score was never loaded, the base is 0, so reporting 5 with a loaded score of 120
-        // sends 125, but without one it sends 5.
-        long prevScore = GetLocalUserScore(board);
+        // The score is cumulative: the given score is added to the last loaded local score, or to
+        // the total this session last sent when that is higher, so reporting 5 with a loaded score
+        // of 120 sends 125. The first report in a session loads the board's score before it adds.
+        long reportedScore;
+        if (reportedScores.TryGetValue(board, out reportedScore) == false)
+        {
+            GetLeaderboard(board).LoadScores((successOrFailure) =>
+            {
+                if (successOrFailure)
+                {
+                    if (reportedScores.ContainsKey(board) == false)
+                    {
+                        reportedScores.Add(board, 0);
+                    }
+                    ReportScore(score, board);
+                }
+            });
+            return;
+        }
+
+        long prevScore = Math.Max(GetLocalUserScore(board), reportedScore);
+        reportedScores[board] = prevScore + score;
         Debug.LogFormat("[PlayGamesManager] Start ReportScore ... (Score : {0}, Leaderboard ID : {1}, Local User Score : {2})", score, board, prevScore);
         PlayGamesPlatform.Instance.ReportScore(prevScore + score, board, (successOrFailure) =>
         {

@@ -1306,6 +1306,8 @@ public partial class Title : MonoBehaviour
     private IEnumerator PatchResources(long uid, bool gameLogIn = true){
         this.uiLoadingCheck.SetCommentType(UI_LoadingCheck.eCommentType.PatchData_Check, true);
         this.uiLoadingCheck.ShowProgressBar(true);
+        // A retried download starts its progress over.
+        this.lastPatchProgress = 0f;
         this.UpdatePatchProgress(0f);
 
         // Only Success continues to the game login. Failures open popups that retry the download

@@ -74,7 +74,7 @@ public class UI_BoosterBundlePromotionPopup : MonoBehaviour
     	delta_T_Shop.Data itemData = TableManager.kInstance.shop.GetData(selectedUiItem.shopTableIndex);
 
 		// A negative gem price aborts the purchase before any request is sent.
-		int cash = (int)itemData.PriceGem;
+		int cash = null != itemData ? (int)itemData.PriceGem : 0;
 		if (cash < 0)
 		{
 			Debug.Log(string.Format("Item BuyOk - ERROR"));

@@ -306,6 +306,7 @@ public class UI_CatcherListItem : MonoBehaviour
 	/// </summary>
 	void Clear()
 	{
+		isUpdateTime = false;
 		UnityHelper.SetActive(timeProgressbar, false);
 		UnityHelper.SetActive(grade, false);
 		UnityHelper.SetActive(jewelryContainer, false);

@@ -413,8 +413,9 @@ public class UI_GachaResultPopup : MonoBehaviour
 		{
 			//Text Set
 			Util_NGUI.Label_SetText(addBuyText, kSingletonPersistent<TableManager>.Instance.GetLanguageString((uint)28007));//광고보고 한번 더 뽑기
-			// With no gold key, the repeat single draw costs gems; otherwise it uses keys.
-			if (0 >= specialKeyCount)
+			// With fewer gold keys than a draw takes, the repeat single draw costs gems; otherwise it
+			// uses keys.
+			if (levelData.OneCashTreasureNeedKey > specialKeyCount)
 			{
 				if (null != addBuyIcon) { addBuyIcon.spriteName = Util_NGUI.GetUIIconName(Delta.Protocol.eMailType.Cash); }
 				buyPirce = string.Format(kSingletonPersistent<TableManager>.Instance.GetLanguageString((uint)10003), levelData.OneCashTreasureNeedGem);

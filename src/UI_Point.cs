@@ -302,6 +302,11 @@ public class UI_Point : MonoBehaviour
 				DefaultFishSizeTopInfo();
 			}
 		}
+		else if (string.IsNullOrEmpty(pointInfo.big_fish_uid))
+		{
+			// No record holder now, so a holder shown before gives way to the default.
+			DefaultFishSizeTopInfo();
+		}
 	}
 	
 	/**

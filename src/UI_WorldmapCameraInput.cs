@@ -162,9 +162,10 @@ public class UI_WorldmapCameraInput : MonoBehaviour
         // zero this covers the first two seconds of play.
         if(Time.time-delayStarTime<=delayTime)
 	       return;
-	    // An open popup ends any pan or zoom so the camera does not drift under it.
+	    // An open popup ends any pan, turn or zoom so the camera does not drift under it.
 	    if(null!=UI_PopupManager.single && UI_PopupManager.single.HasPopup())
 	    {
+            isRotating=false;
             isZooming=false;
             isPanning=false;
 	        return;

@@ -56,6 +56,14 @@ public class kSoundPlayer : MonoBehaviour
 		StopCoroutine( "cDelayPlaySound" );
 	}
 
+	/// <summary>
+	/// Deactivation kills a pending delayed play before it clears the flag, so it is cleared here.
+	/// </summary>
+	void OnDisable()
+	{
+		isDelayPlaying = false;
+	}
+
 	public void PlaySound()
 	{
 		if( !delayPlay )

@@ -74,5 +74,13 @@ public class AdsTests : ServerTest
 		kSingletonPersistent<AdsManager>.Instance.Show(GetAdUserTagReq.eType.StaminaCharge, result => finished = result);
 		Assert.True(Host.RunUntil(() => finished.HasValue));
 		Assert.False(finished.Value);
+
+		// With no network the placement never becomes ready: after the wait, a false result and no circle.
+		Host.Reachability = NetworkReachability.NotReachable;
+		finished = null;
+		kSingletonPersistent<AdsManager>.Instance.Show(GetAdUserTagReq.eType.CashCharge, result => finished = result);
+		Assert.True(Host.RunUntil(() => finished.HasValue));
+		Assert.False(finished.Value);
+		WaitWhileLoading(0f);
 	}
 }

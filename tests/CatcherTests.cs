@@ -58,6 +58,14 @@ public class CatcherTests : LobbySceneTest
 		Assert.InRange(row.timeProgressbar.value, 0.49f, 0.51f);
 		row = Row("Normal2");
 		Assert.Equal(("Done!", "", 1f), (row.count.text, row.timeText.text, row.timeProgressbar.value));
+
+		// A row reused for an idle point stops the countdown it showed.
+		now = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+		row.SetItemByCatcherListPopup(CatcherInfo.eType.Normal, new CatcherInfo { idx = 5, stTime = now - 60, fiTime = now + 1 }, 1);
+		row.SetItemByCatcherListPopup(CatcherInfo.eType.Normal, new CatcherInfo { idx = 5 }, 1);
+		System.Threading.Thread.Sleep(1000);
+		Host.Step();
+		Assert.Equal("Ready", row.count.text);
 	}
 
 	[Fact]

@@ -137,5 +137,15 @@ public class GachaTests : LobbySceneTest
 		Tap(popup.buyButton);
 		Assert.True(Wait(() => popup == null));
 		Assert.Equal(1, UI_PopupManager.sGetPopupCount());
+
+		// One gold key where a draw takes two: the repeat costs gems and leaves the key.
+		TableManager.kInstance.level.GetData(15).OneCashTreasureNeedKey = 2;
+		account.GoldKey = 1;
+		account.Cash = Global.account.userInfo.Cash = 100;
+		popup = Draw("SpecialOnce");
+		Assert.Equal("Draw Once More Icon_Cash x50", BuyButton(popup));
+		Tap(popup.buyButton);
+		Ready();
+		Assert.Equal((1, 0), (account.GoldKey, account.Cash));
 	}
 }

@@ -55,10 +55,11 @@ public class PlayGamesTests : ServerTest
 		manager.IncrementAchievement("fisher");
 		Assert.Equal(2, PlayGamesPlatform.Instance.achievementSteps["fisher"]);
 
-		// Each report adds to the score last loaded from the board.
+		// Each report adds to the board's score, the first one too: 100 was sent in an earlier session.
+		PlayGamesPlatform.Instance.scores["weekly"] = 100;
 		manager.ReportScore(120, "weekly");
 		manager.ReportScore(5, "weekly");
-		Assert.Equal(125, PlayGamesPlatform.Instance.scores["weekly"]);
+		Assert.Equal(225, PlayGamesPlatform.Instance.scores["weekly"]);
 	}
 
 	[Fact]

@@ -1,5 +1,6 @@
-// Stand-in for Unity Ads (UnityEngine.Advertisements): every placement is ready once initialized,
-// and a shown video plays for a few frames, then reports Finished to its result callback.
+// Stand-in for Unity Ads (UnityEngine.Advertisements): every placement is ready once initialized
+// while the network is reachable, and a shown video plays for a few frames, then reports Finished
+// to its result callback.
 using System;
 
 namespace UnityEngine.Advertisements
@@ -26,12 +27,12 @@ namespace UnityEngine.Advertisements
 
 		public static bool IsReady(string placementId)
 		{
-			return isInitialized;
+			return isInitialized && Application.internetReachability != NetworkReachability.NotReachable;
 		}
 
 		public static PlacementState GetPlacementState(string placementId)
 		{
-			return isInitialized ? PlacementState.Ready : PlacementState.NotAvailable;
+			return IsReady(placementId) ? PlacementState.Ready : PlacementState.NotAvailable;
 		}
 
 		public static void Show(string placementId, ShowOptions options)
