@@ -35,7 +35,7 @@ public partial class Title : MonoBehaviour
     private bool m_GoogleSignInProcessFinished;
 
 
-    public Title.AuthenticationStatus authenticationStatus { get; private set; }
+    public AuthenticationStatus authenticationStatus { get; private set; }
 
     private bool activateFB { get; set; }
 
@@ -114,8 +114,8 @@ public partial class Title : MonoBehaviour
             // The Facebook link suggestion is shown whenever no game id was stored, even if Google
             // Play just returned one. The answer arrives through activate_fb_yes or activate_fb_no
             // via SendMessage-style names.
-            string errorTitleText = kSingletonPersistent<TableManager>.Instance.GetLanguageString(10016u, new object[]{ });
-            string errorTextFacebookLinkSuggestion = kSingletonPersistent<TableManager>.Instance.GetLanguageString(100001u, new object[]{ });
+            string errorTitleText = kSingletonPersistent<TableManager>.Instance.GetLanguageString(10016u);
+            string errorTextFacebookLinkSuggestion = kSingletonPersistent<TableManager>.Instance.GetLanguageString(100001u);
             
             UI_PopupManager.sOpen_FacebookYesNoPopup(errorTitleText, errorTextFacebookLinkSuggestion, this.gameObject, "activate_fb_yes", "activate_fb_no", null);
 
@@ -232,17 +232,17 @@ public partial class Title : MonoBehaviour
                 // 200 means success. 702 opens a popup whose button calls OpenStoreLink. 501 is
                 // passed over silently, and any other code is shown using that code as the
                 // language-table key.
-                isLoggedIn = (result == 200);
+                isLoggedIn = (result == Delta.ServerReturnCode.Success);
 
                 if ( isLoggedIn == false ) {
                     if ( result == 702 ) {
-                        string errorTitle = kSingletonPersistent<TableManager>.Instance.GetLanguageString(10016u, new object[]{ });
-                        string errorTextPatchRequired = kSingletonPersistent<TableManager>.Instance.GetLanguageString(26032u, new object[]{ });
+                        string errorTitle = kSingletonPersistent<TableManager>.Instance.GetLanguageString(10016u);
+                        string errorTextPatchRequired = kSingletonPersistent<TableManager>.Instance.GetLanguageString(26032u);
                         
                         UI_PopupManager.sOpenMessagePopupInTitle(errorTitle, errorTextPatchRequired, this.gameObject, "OpenStoreLink", null);
                     } else if ( result != 501 ) {
-                        string errorTitle = kSingletonPersistent<TableManager>.Instance.GetLanguageString(10016u, new object[]{ });
-                        string errorTextFromServer = kSingletonPersistent<TableManager>.Instance.GetLanguageString((uint)result, new object[]{ });
+                        string errorTitle = kSingletonPersistent<TableManager>.Instance.GetLanguageString(10016u);
+                        string errorTextFromServer = kSingletonPersistent<TableManager>.Instance.GetLanguageString((uint)result);
                         
                         UI_PopupManager.sOpenMessagePopupInTitle(errorTitle, errorTextFromServer, null, string.Empty, null);
                         UnityHelper.SetActive(this.reviewLogInButton, Global.isReviewServer);
@@ -322,7 +322,7 @@ public partial class Title : MonoBehaviour
         // isLoggedIn here is the game-server result when the login server accepted, and false
         // otherwise.
         this.StopCoroutine(timeOut);
-        ActionExtensions.InvokeWithNullCheck<bool>(callback, isLoggedIn);
+        callback.InvokeWithNullCheck(isLoggedIn);
     }
 
     /// <summary>
@@ -401,7 +401,7 @@ public partial class Title : MonoBehaviour
     }
 
     private IEnumerator login_to_version_server_coroutine(Action<bool, int> callback) {
-        Debug.Log(("login_to_version_server_coroutine"));
+        Debug.Log("login_to_version_server_coroutine");
         ServerRequest<ServerInfoReq, ServerInfoRes> serverRequest = new ServerRequest<ServerInfoReq, ServerInfoRes>();
         // The client version is sent so the server can return the login address and review flag
         // for that build.
@@ -414,7 +414,7 @@ public partial class Title : MonoBehaviour
             NetworkManager.SetServerUrl(ServerTypeAttribute.Type.Login, serverRequest.res.LoginServerAddr);
         }
         if (callback != null) {
-            callback((serverRequest.IsSuccess()), (serverRequest.GetReturnCode()));
+            callback(serverRequest.IsSuccess(), serverRequest.GetReturnCode());
         }
     }
     
@@ -445,7 +445,7 @@ public partial class Title : MonoBehaviour
             
             ValuePotionManager.TrackEvent("Account", "New", string.Empty, 1.0);
         } else{
-            UI_PopupManager.sOpenMessagePopupInTitle(kSingletonPersistent<TableManager>.Instance.GetLanguageString(10016u, new object[0]), kSingletonPersistent<TableManager>.Instance.GetLanguageString((uint)protocol.GetReturnCode(), new object[0]), null, string.Empty, null);
+            UI_PopupManager.sOpenMessagePopupInTitle(kSingletonPersistent<TableManager>.Instance.GetLanguageString(10016u), kSingletonPersistent<TableManager>.Instance.GetLanguageString((uint)protocol.GetReturnCode()), null, string.Empty, null);
         }
 
         callback.InvokeWithNullCheck(protocol.IsSuccess());
@@ -541,8 +541,8 @@ public partial class Title : MonoBehaviour
                     NetworkManager.single.CreateUserAliveCheckManager();
                 }
             } catch (Exception ex) {
-                Debug.Log((object)ex.Message);
-                Debug.Log((object)ex.StackTrace);
+                Debug.Log(ex.Message);
+                Debug.Log(ex.StackTrace);
             }
         }
 
@@ -662,14 +662,12 @@ public partial class Title : MonoBehaviour
     private IEnumerator load_feature_config_coroutine(){
         // The feature config is fetched from the patch URL, so it depends on the patch URL having
         // been set by a login response first.
-        Coroutine fetchConfigAction = StartCoroutine(FeatureConfig.InitFromHttp(Global.patchDownloadUrl + "/FeatureConfig.xml"));
-        
-        yield return fetchConfigAction;
+        yield return StartCoroutine(FeatureConfig.InitFromHttp(Global.patchDownloadUrl + "/FeatureConfig.xml"));
         
         // When the config enables it, every later logged exception opens a popup. Repeated runs
         // subscribe again.
         if(FeatureConfig.GetAsBool("//FeatureConfig/ExceptionMsgDlg/@enabled", false)){
-            Application.logMessageReceived += Title.HandleException;
+            Application.logMessageReceived += HandleException;
         }
         
         bool debugConsoleEnabled = FeatureConfig.GetAsBool("//FeatureConfig/Development/Console/@enabled", false);
@@ -679,8 +677,7 @@ public partial class Title : MonoBehaviour
             console.enabled = debugConsoleEnabled;
             
             if(console.ui != null){
-                string version = VersionConfig.version;
-                console.ui.SetTitleText(string.Format("VERSION: {1} [{2}]      SERVER URL: {0}     PATCH VERSION: {3}     PATCH URL: {4}", NetworkManager.GetServerUrl(ServerTypeAttribute.Type.Login), version, VersionConfig.GetTitle(), Global.patchVersion, Global.patchDownloadUrl));
+                console.ui.SetTitleText(string.Format("VERSION: {1} [{2}]      SERVER URL: {0}     PATCH VERSION: {3}     PATCH URL: {4}", NetworkManager.GetServerUrl(ServerTypeAttribute.Type.Login), VersionConfig.version, VersionConfig.GetTitle(), Global.patchVersion, Global.patchDownloadUrl));
             }
         }
     }
@@ -695,7 +692,7 @@ public partial class Title : MonoBehaviour
         if(AssetBundleManager.Instance.IsOlderVersion(Global.patchVersion)){
             // Download resources
             if(Application.internetReachability == NetworkReachability.ReachableViaCarrierDataNetwork){
-                UI_PopupManager.sOpen_YesNoMessagePopupInTitle(kSingletonPersistent<TableManager>.Instance.GetLanguageString(10016u, new object[0]), kSingletonPersistent<TableManager>.Instance.GetLanguageString(19000u, new object[0]), this.gameObject, "StartPatchResources", "DownloadCancel", true);
+                UI_PopupManager.sOpen_YesNoMessagePopupInTitle(kSingletonPersistent<TableManager>.Instance.GetLanguageString(10016u), kSingletonPersistent<TableManager>.Instance.GetLanguageString(19000u), this.gameObject, "StartPatchResources", "DownloadCancel", true);
             } else{
                 // uid 0 with gameLogIn false: here the download only fetches resources, and the
                 // game-server login is done by the caller afterwards.
@@ -820,16 +817,16 @@ public partial class Title : MonoBehaviour
     }
     
     private void Start(){
-        Debug.Log(("DeviceModel: " + SystemInfo.deviceModel));
-        Debug.Log(("DeviceName: " + SystemInfo.deviceName));
-        Debug.Log(("OperatingSystem: " + SystemInfo.operatingSystem));
-        Debug.Log(("GraphicDeviceID: " + SystemInfo.graphicsDeviceID));
-        Debug.Log(("GraphicDeviceName: " + SystemInfo.graphicsDeviceName));
-        Debug.Log(("GraphicDeviceVersion: " + SystemInfo.graphicsDeviceVersion));
-        Debug.Log(("GraphicShaderLevel: " + SystemInfo.graphicsShaderLevel));
+        Debug.Log("DeviceModel: " + SystemInfo.deviceModel);
+        Debug.Log("DeviceName: " + SystemInfo.deviceName);
+        Debug.Log("OperatingSystem: " + SystemInfo.operatingSystem);
+        Debug.Log("GraphicDeviceID: " + SystemInfo.graphicsDeviceID);
+        Debug.Log("GraphicDeviceName: " + SystemInfo.graphicsDeviceName);
+        Debug.Log("GraphicDeviceVersion: " + SystemInfo.graphicsDeviceVersion);
+        Debug.Log("GraphicShaderLevel: " + SystemInfo.graphicsShaderLevel);
         Debug.Log("GraphicShaderType: " + SystemInfo.graphicsDeviceType);
-        Debug.Log(("SupportImageEffects: " + SystemInfo.supportsImageEffects));
-        Debug.Log(("SupportRenderTextures: " + SystemInfo.supportsRenderTextures));
+        Debug.Log("SupportImageEffects: " + SystemInfo.supportsImageEffects);
+        Debug.Log("SupportRenderTextures: " + SystemInfo.supportsRenderTextures);
 
         if ( Application.isMobilePlatform ) {
             if ( null != ValuePotionManager.instance ) {
@@ -867,7 +864,7 @@ public partial class Title : MonoBehaviour
         }
 
         Util_NGUI.Label_SetText(versionText, kSingletonPersistent<TableManager>.Instance.GetLanguageString(10007u), new object[] { appversion});
-        Util_NGUI.Label_SetText(this.copyRight, kSingletonPersistent<TableManager>.Instance.GetLanguageString(20004u, new object[] { }));
+        Util_NGUI.Label_SetText(this.copyRight, kSingletonPersistent<TableManager>.Instance.GetLanguageString(20004u));
 
         Global.GetVersionInfo(ref this.versionInfo);
 
@@ -1007,16 +1004,16 @@ public partial class Title : MonoBehaviour
     // ValuePotion Event Handlers Begin
     
     public void OnOpenInterstitialHandler(string placement){
-        Debug.Log((("OnOpenInterstitialHandler( " + placement) + " )"));
+        Debug.Log("OnOpenInterstitialHandler( " + placement + " )");
     }
     
     public void OnCloseInterstitialHandler(string location){
-        Debug.Log((("OnCloseInterstitialHandler( " + location) + " )"));
+        Debug.Log("OnCloseInterstitialHandler( " + location + " )");
         this.isOpenedNoticeInterstitial = true;
     }
     
     public void OnFailToOpenInterstitialHandler(string placement, string errorMessage){
-        Debug.Log((((("OnFailToOpenInterstitialHandler( " + placement) + " ) : ") + errorMessage) + ""));
+        Debug.Log("OnFailToOpenInterstitialHandler( " + placement + " ) : " + errorMessage);
         this.isOpenedNoticeInterstitial = true;
     }
     
@@ -1052,8 +1049,8 @@ public partial class Title : MonoBehaviour
     }
     
     public void OnClick_ReviewLogIn(){
-        string caption = kSingletonPersistent<TableManager>.Instance.GetLanguageString(10016u, new object[0]);
-        string content = kSingletonPersistent<TableManager>.Instance.GetLanguageString(26046u, new object[0]);
+        string caption = kSingletonPersistent<TableManager>.Instance.GetLanguageString(10016u);
+        string content = kSingletonPersistent<TableManager>.Instance.GetLanguageString(26046u);
         UI_PopupManager.sOpen_YesNoMessagePopupInTitle(caption, content, this.gameObject, "OnReviewLogInOK", "OnReviewLogInNo", null);
     }
     
@@ -1071,7 +1068,7 @@ public partial class Title : MonoBehaviour
     }
     
     private void OnKakaoLogin(){
-        Debug.Log(("OnKakaoLogin()"));
+        Debug.Log("OnKakaoLogin()");
     }
     
     private void OnKakaoGameUserInfo(){
@@ -1140,7 +1137,7 @@ public partial class Title : MonoBehaviour
     }
     
     private void OnEvMan_Login_Completed(UnityEngine.Object param, UnityEngine.Object param2){
-        Debug.Log(string.Format("Login Success", new object[0]));
+        Debug.Log("Login Success");
 
         if ( Application.platform == RuntimePlatform.Android ) {
             ValuePotionManager.instance.Android_ClientId = VersionConfig.vpAndroidClientId;
@@ -1161,8 +1158,8 @@ public partial class Title : MonoBehaviour
         }
         
         // GetValueOrDefault yields 0 when no user id is stored.
-        long userId1 = Global.accountPrefs.LastLoginUserId.GetValueOrDefault();
-        this.StartCoroutine(this.LoadFeatureConfig(userId1));
+        long userId = Global.accountPrefs.LastLoginUserId.GetValueOrDefault();
+        this.StartCoroutine(this.LoadFeatureConfig(userId));
     }
     
     private IEnumerator LoadFeatureConfig(long uid){
@@ -1181,7 +1178,7 @@ public partial class Title : MonoBehaviour
         if(AssetBundleManager.Instance.IsOlderVersion(Global.patchVersion)){
             // Download resources
             if(Application.internetReachability == NetworkReachability.ReachableViaCarrierDataNetwork){
-                UI_PopupManager.sOpen_YesNoMessagePopupInTitle(kSingletonPersistent<TableManager>.Instance.GetLanguageString(10016u, new object[0]), kSingletonPersistent<TableManager>.Instance.GetLanguageString(19000u, new object[0]), this.gameObject, "StartPatchResources", "DownloadCancel", true);
+                UI_PopupManager.sOpen_YesNoMessagePopupInTitle(kSingletonPersistent<TableManager>.Instance.GetLanguageString(10016u), kSingletonPersistent<TableManager>.Instance.GetLanguageString(19000u), this.gameObject, "StartPatchResources", "DownloadCancel", true);
             } else{
                 this.StartCoroutine(this.PatchResources(uid, true));
             }
@@ -1201,17 +1198,17 @@ public partial class Title : MonoBehaviour
     }
     
     private IEnumerator cLogin(long uid, VerInfo versionInfo){
-        Debug.Log(("Login..."));
+        Debug.Log("Login...");
 
         LoginReq req = new LoginReq();
         req.Ver = versionInfo;
         
-        var protocol = Util_Protocol.ProtocolBaseGet<Protocol_LOGIN, Delta.Protocol.LoginReq, Delta.Protocol.LoginRes>.Send(req, null);
+        var protocol = Util_Protocol.ProtocolBaseGet<Protocol_LOGIN, LoginReq, LoginRes>.Send(req, null);
 
         yield return protocol.WaitForPacket();
 
         if(protocol.IsSucceed()){
-            Debug.Log(string.Format("Login Success", new object[0]));
+            Debug.Log("Login Success");
 
             if ( Application.platform == RuntimePlatform.Android ) {
                 ValuePotionManager.instance.Android_ClientId = VersionConfig.vpAndroidClientId;
@@ -1248,20 +1245,20 @@ public partial class Title : MonoBehaviour
                             this.StartCoroutine(this.cCreateAccount());
                             yield break;
                         } else{
-                            UI_PopupManager.sOpenMessagePopupInTitle(kSingletonPersistent<TableManager>.Instance.GetLanguageString(10016u, new object[0]), kSingletonPersistent<TableManager>.Instance.GetLanguageString(26028u, new object[0]), null, string.Empty, null);
+                            UI_PopupManager.sOpenMessagePopupInTitle(kSingletonPersistent<TableManager>.Instance.GetLanguageString(10016u), kSingletonPersistent<TableManager>.Instance.GetLanguageString(26028u), null, string.Empty, null);
                         }
                     } else{
                         if(!Global.Account.createdAccount){
                             this.StartCoroutine(this.cCreateAccount());
                             yield break;
                         } else{
-                            UI_PopupManager.sOpenMessagePopupInTitle(kSingletonPersistent<TableManager>.Instance.GetLanguageString(10016u, new object[0]), kSingletonPersistent<TableManager>.Instance.GetLanguageString(26028u, new object[0]), null, string.Empty, null);
+                            UI_PopupManager.sOpenMessagePopupInTitle(kSingletonPersistent<TableManager>.Instance.GetLanguageString(10016u), kSingletonPersistent<TableManager>.Instance.GetLanguageString(26028u), null, string.Empty, null);
                         }
                     }
                 } else if(protocol_login.returnCode == 702){
-                    UI_PopupManager.sOpenMessagePopupInTitle(kSingletonPersistent<TableManager>.Instance.GetLanguageString(10016u, new object[0]), kSingletonPersistent<TableManager>.Instance.GetLanguageString(26032u, new object[0]), this.gameObject, "OpenStoreLink", null);
+                    UI_PopupManager.sOpenMessagePopupInTitle(kSingletonPersistent<TableManager>.Instance.GetLanguageString(10016u), kSingletonPersistent<TableManager>.Instance.GetLanguageString(26032u), this.gameObject, "OpenStoreLink", null);
                 } else{
-                    UI_PopupManager.sOpenMessagePopupInTitle(kSingletonPersistent<TableManager>.Instance.GetLanguageString(10016u, new object[0]), kSingletonPersistent<TableManager>.Instance.GetLanguageString((uint)protocol_login.returnCode), null, string.Empty, null);
+                    UI_PopupManager.sOpenMessagePopupInTitle(kSingletonPersistent<TableManager>.Instance.GetLanguageString(10016u), kSingletonPersistent<TableManager>.Instance.GetLanguageString((uint)protocol_login.returnCode), null, string.Empty, null);
                 }
             }
             UnityHelper.SetActive(this.reviewLogInButton, Global.isReviewServer);
@@ -1321,22 +1318,21 @@ public partial class Title : MonoBehaviour
                     
                     break;
                 case DownloadResult.FailedToDownload:
-                    UI_PopupManager.sOpenMessagePopupInTitle(kSingletonPersistent<TableManager>.Instance.GetLanguageString(10016u, new object[0]), kSingletonPersistent<TableManager>.Instance.GetLanguageString(19001u, new object[0]), this.gameObject, "DownloadRetry", true);
+                    UI_PopupManager.sOpenMessagePopupInTitle(kSingletonPersistent<TableManager>.Instance.GetLanguageString(10016u), kSingletonPersistent<TableManager>.Instance.GetLanguageString(19001u), this.gameObject, "DownloadRetry", true);
                     
                     break;
                 case DownloadResult.FailedToLoadFromCache:
-                    UI_PopupManager.sOpenMessagePopupInTitle(kSingletonPersistent<TableManager>.Instance.GetLanguageString(10016u, new object[0]), kSingletonPersistent<TableManager>.Instance.GetLanguageString(19002u, new object[0]), this.gameObject, "ClearCacheAndRestart", true);
+                    UI_PopupManager.sOpenMessagePopupInTitle(kSingletonPersistent<TableManager>.Instance.GetLanguageString(10016u), kSingletonPersistent<TableManager>.Instance.GetLanguageString(19002u), this.gameObject, "ClearCacheAndRestart", true);
                     
                     break;
             }
         };
         
-        string platformName = string.Empty;
         // The platform name is always "Android" here, on every platform.
-        platformName = "Android";
+        string platformName = "Android";
 
         if(Global.patchEnabled){
-            yield return this.StartCoroutine(AssetBundleManager.Instance.Download(platformName, Global.patchDownloadUrl, Global.patchVersion, platformName, new Action<float>(this.UpdatePatchProgress), resultCallback));
+            yield return this.StartCoroutine(AssetBundleManager.Instance.Download(platformName, Global.patchDownloadUrl, Global.patchVersion, platformName, this.UpdatePatchProgress, resultCallback));
         }
         
         // The progress bar is hidden when the coroutine ends. The result callback's popups may
@@ -1358,8 +1354,7 @@ public partial class Title : MonoBehaviour
     private void ClearCacheAndRestart(){
         AssetBundleManager.Instance.CleanCache();
         
-        SceneSplashImage splash = new SceneSplashImage();
-        SceneManager.LoadScene(splash);
+        SceneManager.LoadScene(new SceneSplashImage());
     }
     
     private void DownloadCancel(){
@@ -1376,15 +1371,14 @@ public partial class Title : MonoBehaviour
                     
                     break;
                 case DownloadResult.FailedToLoadFromCache:
-                    UI_PopupManager.sOpenMessagePopupInTitle(kSingletonPersistent<TableManager>.Instance.GetLanguageString(10016u, new object[0]), kSingletonPersistent<TableManager>.Instance.GetLanguageString(19002u, new object[0]), this.gameObject, "ClearCacheAndRestart", true);
+                    UI_PopupManager.sOpenMessagePopupInTitle(kSingletonPersistent<TableManager>.Instance.GetLanguageString(10016u), kSingletonPersistent<TableManager>.Instance.GetLanguageString(19002u), this.gameObject, "ClearCacheAndRestart", true);
                     break;
             }
         };
         
-        string platformName = string.Empty;
-        platformName = "Android";
+        string platformName = "Android";
         
-        yield return this.StartCoroutine(AssetBundleManager.Instance.Download(platformName, Global.patchDownloadUrl, Global.patchVersion, platformName, new Action<float>(this.UpdatePatchProgress), resultCallback));
+        yield return this.StartCoroutine(AssetBundleManager.Instance.Download(platformName, Global.patchDownloadUrl, Global.patchVersion, platformName, this.UpdatePatchProgress, resultCallback));
     }
     
     private void OnEvMan_Login_Failed(UnityEngine.Object param, UnityEngine.Object param2){
@@ -1403,20 +1397,20 @@ public partial class Title : MonoBehaviour
                         this.StartCoroutine(this.cCreateAccount());
                         return;
                     } else{
-                        UI_PopupManager.sOpenMessagePopupInTitle(kSingletonPersistent<TableManager>.Instance.GetLanguageString(10016u, new object[0]), kSingletonPersistent<TableManager>.Instance.GetLanguageString(26028u, new object[0]), null, string.Empty, null);
+                        UI_PopupManager.sOpenMessagePopupInTitle(kSingletonPersistent<TableManager>.Instance.GetLanguageString(10016u), kSingletonPersistent<TableManager>.Instance.GetLanguageString(26028u), null, string.Empty, null);
                     }
                 } else{
                     if(!Global.Account.createdAccount){
                         this.StartCoroutine(this.cCreateAccount());
                         return;
                     } else{
-                        UI_PopupManager.sOpenMessagePopupInTitle(kSingletonPersistent<TableManager>.Instance.GetLanguageString(10016u, new object[0]), kSingletonPersistent<TableManager>.Instance.GetLanguageString(26028u, new object[0]), null, string.Empty, null);
+                        UI_PopupManager.sOpenMessagePopupInTitle(kSingletonPersistent<TableManager>.Instance.GetLanguageString(10016u), kSingletonPersistent<TableManager>.Instance.GetLanguageString(26028u), null, string.Empty, null);
                     }
                 }
             } else if(protocol_login.returnCode == 702){
-                UI_PopupManager.sOpenMessagePopupInTitle(kSingletonPersistent<TableManager>.Instance.GetLanguageString(10016u, new object[0]), kSingletonPersistent<TableManager>.Instance.GetLanguageString(26032u, new object[0]), this.gameObject, "OpenStoreLink", null);
+                UI_PopupManager.sOpenMessagePopupInTitle(kSingletonPersistent<TableManager>.Instance.GetLanguageString(10016u), kSingletonPersistent<TableManager>.Instance.GetLanguageString(26032u), this.gameObject, "OpenStoreLink", null);
             } else{
-                UI_PopupManager.sOpenMessagePopupInTitle(kSingletonPersistent<TableManager>.Instance.GetLanguageString(10016u, new object[0]), kSingletonPersistent<TableManager>.Instance.GetLanguageString((uint)protocol_login.returnCode), null, string.Empty, null);
+                UI_PopupManager.sOpenMessagePopupInTitle(kSingletonPersistent<TableManager>.Instance.GetLanguageString(10016u), kSingletonPersistent<TableManager>.Instance.GetLanguageString((uint)protocol_login.returnCode), null, string.Empty, null);
             }
         }
         UnityHelper.SetActive(this.reviewLogInButton, Global.isReviewServer);
@@ -1437,7 +1431,7 @@ public partial class Title : MonoBehaviour
         Debug.LogFormat("Title.cCreateAccount -> Global.account.isReviewAccount : {0}", Global.account.isReviewAccount);
         Debug.LogFormat("isReviewLogIn : {0}", this.isReviewLogIn);
         
-        Protocol_ACCOUNT_Create protocol = Util_Protocol.ProtocolBaseGet<Protocol_ACCOUNT_Create, Delta.Protocol.AccountCreateReq, Delta.Protocol.AccountCreateRes>.Send(accountCreateReq, new Util_Protocol.ProtocolBaseGet<Protocol_ACCOUNT_Create, Delta.Protocol.AccountCreateReq, Delta.Protocol.AccountCreateRes>.OnReciveDelegate(this.OnEvent_CreatreAccount));
+        Protocol_ACCOUNT_Create protocol = Util_Protocol.ProtocolBaseGet<Protocol_ACCOUNT_Create, AccountCreateReq, AccountCreateRes>.Send(accountCreateReq, new Util_Protocol.ProtocolBaseGet<Protocol_ACCOUNT_Create, AccountCreateReq, AccountCreateRes>.OnReciveDelegate(this.OnEvent_CreatreAccount));
         
         // Polls until the protocol reports done. The result arrives through
         // OnEvent_CreatreAccount.
@@ -1450,7 +1444,7 @@ public partial class Title : MonoBehaviour
     
     private void OnEvent_CreatreAccount(object protocol, bool success){
         if(success){
-            Debug.Log(string.Format("cCreateAccount Success", new object[0]));
+            Debug.Log("cCreateAccount Success");
             
             Global.Account.login = true;
             Global.Account.createdAccount = true;
@@ -1463,7 +1457,7 @@ public partial class Title : MonoBehaviour
             Protocol_ACCOUNT_Create protocol_account_create = protocol as Protocol_ACCOUNT_Create;
             
             if(null != protocol_account_create){
-                UI_PopupManager.sOpenMessagePopupInTitle(kSingletonPersistent<TableManager>.Instance.GetLanguageString(10016u, new object[0]), kSingletonPersistent<TableManager>.Instance.GetLanguageString((uint)protocol_account_create.returnCode), null, string.Empty, null);
+                UI_PopupManager.sOpenMessagePopupInTitle(kSingletonPersistent<TableManager>.Instance.GetLanguageString(10016u), kSingletonPersistent<TableManager>.Instance.GetLanguageString((uint)protocol_account_create.returnCode), null, string.Empty, null);
             }
 
             UnityHelper.SetActive(this.reviewLogInButton, Global.isReviewServer);
@@ -1475,7 +1469,7 @@ public partial class Title : MonoBehaviour
         Protocol_ITEM_Info protocol_item_info = (Protocol_ITEM_Info)param;
         
         if(null != protocol_item_info){
-            Debug.Log(string.Format("ItemInfo Success", new object[0]));
+            Debug.Log("ItemInfo Success");
         }
     }
     
@@ -1504,7 +1498,7 @@ public partial class Title : MonoBehaviour
             
             if(null != this.uiDevelopPopup){
                 this.uiDevelopPopup.SetVersionInfo(this.versionInfo);
-                this.uiDevelopPopup.SetOnConnectButton(new Action(this.OnCloseDevelopPopup));
+                this.uiDevelopPopup.SetOnConnectButton(this.OnCloseDevelopPopup);
             }
         }
     }
@@ -1538,7 +1532,7 @@ public partial class Title : MonoBehaviour
     }
     
     private IEnumerator cRequestInfoForKakao(Action<bool> callback){
-        Debug.Log(("cRequestInfoForKakao"));
+        Debug.Log("cRequestInfoForKakao");
 
         bool isRegisteredMe = false;
         yield return this.StartCoroutine(this.CheckKakaoRegisterdMe(delegate(bool result) {
@@ -1572,7 +1566,7 @@ public partial class Title : MonoBehaviour
     }
     
     public void OnInitSuccess(){
-        Debug.Log(("OnInitSuccess()"));
+        Debug.Log("OnInitSuccess()");
     }
     
     public void OnInitFailed(int errorCode){
@@ -1584,7 +1578,7 @@ public partial class Title : MonoBehaviour
     }
     
     public void OnLoginSuccess(){
-        Debug.Log(("OnLoginSuccess"));
+        Debug.Log("OnLoginSuccess");
         this.KakaoAuthorized(true);
     }
     
@@ -1619,16 +1613,16 @@ public partial class Title : MonoBehaviour
         
         bool developmentBuild = !VersionConfig.IsServerUrlFixed();
         bool succeed = false;
-        Debug.Log(("developmentBuild : " + developmentBuild));
+        Debug.Log("developmentBuild : " + developmentBuild);
         
         if(developmentBuild){
             yield return this.StartCoroutine(this.DEVELOPMENT_BUILD(delegate(bool success) {
-                Debug.Log(("success : " + success));
+                Debug.Log("success : " + success);
                 succeed = success;
             }));
         } else if(Application.platform == RuntimePlatform.IPhonePlayer){
             yield return this.StartCoroutine(this.login_to_version_server_coroutine(delegate(bool success, int returnCode) {
-                Debug.Log(("success : " + success));
+                Debug.Log("success : " + success);
                 succeed = success;
                 if(!success){
                     UI_PopupManager.sOpenMessagePopupInTitle(10016u, 785u, this.gameObject, string.Empty, "OnServerStatusMsgBoxOk");
@@ -1639,8 +1633,8 @@ public partial class Title : MonoBehaviour
             succeed = true;
         }
         
-        Debug.Log(("succeed : " + succeed));
-        Debug.Log(("isReviewLogIn : " + this.isReviewLogIn));
+        Debug.Log("succeed : " + succeed);
+        Debug.Log("isReviewLogIn : " + this.isReviewLogIn);
         
         if(succeed && !this.isReviewLogIn && Application.isMobilePlatform){
             yield return this.StartCoroutine(this.cRequestInfoForKakao(delegate(bool success) {
@@ -1654,7 +1648,7 @@ public partial class Title : MonoBehaviour
     }
     
     private IEnumerator DEVELOPMENT_BUILD(Action<bool> callback){
-        Debug.Log(("DEVELOPMENT_BUILD"));
+        Debug.Log("DEVELOPMENT_BUILD");
         this.OnOpenDevelopPopup();
 
         // The loop ends once the popup closes. Success is reported only when it was closed, that
@@ -1671,29 +1665,29 @@ public partial class Title : MonoBehaviour
     }
     
     private IEnumerator CONNECT_TO_LOGIN_SERVER(Action<bool, int> callback){
-        Debug.Log(("CONNECT_TO_LOGIN_SERVER"));
+        Debug.Log("CONNECT_TO_LOGIN_SERVER");
         
         long? uid = null;
         
         if(Global.accountPrefs.LastLoginUserId.HasValue){
-            uid = new long?(Global.accountPrefs.LastLoginUserId.Value);
-            Debug.Log(("Global.accountPrefs.LastLoginUserId"));
+            uid = Global.accountPrefs.LastLoginUserId.Value;
+            Debug.Log("Global.accountPrefs.LastLoginUserId");
         } else if(this.isReviewLogIn){
-            Debug.Log(("Global.accountPrefs.UUID : " + Global.accountPrefs.UUID));
-            uid = new long?(Global.accountPrefs.UUID);
+            Debug.Log("Global.accountPrefs.UUID : " + Global.accountPrefs.UUID);
+            uid = Global.accountPrefs.UUID;
             
             // A stored UUID of 0 means no guest id. A new one is generated and persisted.
-            if(uid == 0L && uid != null){
-                uid = new long?(GuestLoginIdGenerator.Generate());
-                Debug.Log(("GuestLoginIdGenerator.Generate"));
+            if(uid == 0L){
+                uid = GuestLoginIdGenerator.Generate();
+                Debug.Log("GuestLoginIdGenerator.Generate");
                 Global.accountPrefs.UUID = uid.Value;
             }
         } else{
-            Debug.Log(("Global.account.KakaoID"));
+            Debug.Log("Global.account.KakaoID");
         }
         
-        Debug.Log(("uid : " + uid));
-        ServerRequest<Delta.Protocol.LoginReq, Delta.Protocol.LoginRes> serverRequest = new ServerRequest<Delta.Protocol.LoginReq, Delta.Protocol.LoginRes>();
+        Debug.Log("uid : " + uid);
+        ServerRequest<LoginReq, LoginRes> serverRequest = new ServerRequest<LoginReq, LoginRes>();
         // Errors are not shown here. The caller gets the success flag and return code.
         serverRequest.openErrorMsgBoxWhenReqFailed = false;
         
