@@ -23,8 +23,8 @@ public class Loading : MonoBehaviour
     private void Awake()
     {
         // A stage of Type 2 swaps in the contest background and hides the tip panel.
-        Table.delta_T_Stage.Data delta_TStageData = kSingletonPersistent<TableManager>.Instance.fishStage.GetData((uint)Global.selectedStateTableId);
-        if (delta_TStageData != null && delta_TStageData.Type == 2)
+        Table.delta_T_Stage.Data stageData = kSingletonPersistent<TableManager>.Instance.fishStage.GetData((uint)Global.selectedStateTableId);
+        if (stageData != null && stageData.Type == 2)
         {
             Texture2D texture = Resources.Load<Texture2D>("Texture/LoadingContest");
             if (texture != null && bgTexture != null)

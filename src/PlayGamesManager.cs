@@ -480,7 +480,7 @@ public class PlayGamesManager : kSingletonPersistent<PlayGamesManager>
         else
         {
             Debug.LogError("Social.localUser is null or Social.localUser is not PlayGamesLocalUser.");
-            (callback).InvokeWithNullCheck(false, string.Empty);
+            callback.InvokeWithNullCheck(false, string.Empty);
         }
     }
 

@@ -9,13 +9,13 @@ public class UI_BagTuningSlot : MonoBehaviour
 	/// Each per-slot array is indexed 0..7 in eTuningSlot order (three normal slots, then five
 	/// premium slots), and slot data uses 1-based indexes.
 	/// </summary>
-	public GameObject[] tuningLockIcon = new GameObject[8];
-	public UILabel[] tuneNeedLevelText = new UILabel[8];
-	public UILabel[] tuneOpenHelpText = new UILabel[8];
+	public GameObject[] tuningLockIcon = new GameObject[(int)eTuningSlot.Type_End];
+	public UILabel[] tuneNeedLevelText = new UILabel[(int)eTuningSlot.Type_End];
+	public UILabel[] tuneOpenHelpText = new UILabel[(int)eTuningSlot.Type_End];
 
-	public Transform[] tuneSlotTrans = new Transform[8];
+	public Transform[] tuneSlotTrans = new Transform[(int)eTuningSlot.Type_End];
 
-	private UI_Item[] tuningItems = new UI_Item[8];
+	private UI_Item[] tuningItems = new UI_Item[(int)eTuningSlot.Type_End];
 
 	public enum eTuningSlot
 	{
@@ -40,7 +40,7 @@ public class UI_BagTuningSlot : MonoBehaviour
 	/// </summary>
 	IEnumerator cSetTuningSlotInfo()
 	{
-		for( int i = 0; i < 8;  ++i )
+		for( int i = 0; i < (int)eTuningSlot.Type_End;  ++i )
 		{
 			SetTuningSlotInfo( i );
 			yield return null;
@@ -150,7 +150,7 @@ public class UI_BagTuningSlot : MonoBehaviour
 	/// </summary>
 	public void ResetPositionTuningItem( int slotIndex )
 	{
-		if( 0 < slotIndex && 8 >= slotIndex )
+		if( 0 < slotIndex && (int)eTuningSlot.Type_End >= slotIndex )
 		{
 			if( null != tuningItems[slotIndex - 1] )
 			{
@@ -172,7 +172,7 @@ public class UI_BagTuningSlot : MonoBehaviour
 	/// </summary>
 	public UI_Item GetTuningItem()
 	{
-		for( int i = 0; i < 8; ++i )
+		for( int i = 0; i < (int)eTuningSlot.Type_End; ++i )
 		{
 			if( null != tuningItems[i] )
 				return tuningItems[i];

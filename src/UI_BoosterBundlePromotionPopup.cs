@@ -77,7 +77,7 @@ public class UI_BoosterBundlePromotionPopup : MonoBehaviour
 		int cash = null != itemData ? (int)itemData.PriceGem : 0;
 		if (cash < 0)
 		{
-			Debug.Log(string.Format("Item BuyOk - ERROR"));
+			Debug.Log("Item BuyOk - ERROR");
 			return;
 		}
 
@@ -143,7 +143,7 @@ public class UI_BoosterBundlePromotionPopup : MonoBehaviour
 			{
 				tiItem = (int)selectedUiItem.shopTableIndex,
 				Count = 1,
-				ShopType = 5,
+				ShopType = (int)eShopType.Booster,
 				ShopSlot = selectedUiItem.slotIndex,
 			},
 			OnEvent_ItemBuy);

@@ -274,9 +274,7 @@ public class UI_ChargeShopPopup : MonoBehaviour {
                 continue;
             }
 
-            bool bCheck = (indexer == type) ? true : false;
-
-            toggle.Set(bCheck, true);
+            toggle.Set(indexer == type, true);
         }
 
         // Only a tab whose list has not been built yet reaches the grid and scroll reset below. A
@@ -1097,7 +1095,7 @@ public class UI_ChargeShopPopup : MonoBehaviour {
             }
             else if (selectedItem.ShopListType == eChargeShopList.LuckyBox)
             {
-                this.chargingItemName = string.Format("LuckyBox");
+                this.chargingItemName = "LuckyBox";
 
                 // LuckyBox is refused locally when cash is below its price; equal cash is allowed.
                 if (Global.account.userInfo.Cash < Global.LuckyBox.GetPriceCash())
@@ -1374,7 +1372,7 @@ public class UI_ChargeShopPopup : MonoBehaviour {
             int earnedEco = Global.account.UpdateEco(protocol.res.Eco);
 
             // Only ad-funded charges report eco supply, and only when the balance actually grew.
-            if (Convert.ToBoolean(isFree))
+            if (isFree)
             {
                 if (earnedEco > 0)
                 {
@@ -1668,10 +1666,10 @@ public class UI_ChargeShopPopup : MonoBehaviour {
         }
         else
         {
-            Delta.Protocol.Event eventdDataBase = Global.eventManager.FindEventInfo(Delta.Protocol.Event.eType.CashDiscount);
-            if (eventdDataBase != null)
+            Delta.Protocol.Event cashDiscountEvent = Global.eventManager.FindEventInfo(Delta.Protocol.Event.eType.CashDiscount);
+            if (cashDiscountEvent != null)
             {
-                isEnabled = eventdDataBase.IsEnabled();
+                isEnabled = cashDiscountEvent.IsEnabled();
             }
         }        
 

@@ -393,18 +393,18 @@ public class UI_GachaResultPopup : MonoBehaviour
 			{
 				if (null != okButton)
 				{
-					Vector3 nV = okButton.transform.localPosition;
-					nV.x = 0f;
-					okButton.transform.localPosition = nV;
+					Vector3 position = okButton.transform.localPosition;
+					position.x = 0f;
+					okButton.transform.localPosition = position;
 				}
 				break;
 			}
 		}
 		
 		string buyPirce = string.Empty;
-		// priceType goes to the server in GachaUseReq. The values used here are 1 (machine 1 or
-		// 3), 2 (gold key) and 4 (gem).
-		if (1 == machineType || 3 == machineType)
+		// priceType goes to the server in GachaUseReq. The values used here are 1 (Normal or AdFree
+		// machine), 2 (gold key) and 4 (gem).
+		if (GachaUseReq.eMachine.Normal == (GachaUseReq.eMachine)machineType || GachaUseReq.eMachine.AdFree == (GachaUseReq.eMachine)machineType)
 		{
 			priceType = 1;
 			UnityHelper.SetActive(buyButton, false);
@@ -412,13 +412,13 @@ public class UI_GachaResultPopup : MonoBehaviour
 		else if (GachaUseReq.eButton.OneTime == (GachaUseReq.eButton)buttonType)
 		{
 			//Text Set
-			Util_NGUI.Label_SetText(addBuyText, kSingletonPersistent<TableManager>.Instance.GetLanguageString((uint)28007));//광고보고 한번 더 뽑기
+			Util_NGUI.Label_SetText(addBuyText, kSingletonPersistent<TableManager>.Instance.GetLanguageString(28007));//광고보고 한번 더 뽑기
 			// With fewer gold keys than a draw takes, the repeat single draw costs gems; otherwise it
 			// uses keys.
 			if (levelData.OneCashTreasureNeedKey > specialKeyCount)
 			{
 				if (null != addBuyIcon) { addBuyIcon.spriteName = Util_NGUI.GetUIIconName(Delta.Protocol.eMailType.Cash); }
-				buyPirce = string.Format(kSingletonPersistent<TableManager>.Instance.GetLanguageString((uint)10003), levelData.OneCashTreasureNeedGem);
+				buyPirce = string.Format(kSingletonPersistent<TableManager>.Instance.GetLanguageString(10003), levelData.OneCashTreasureNeedGem);
 				Util_NGUI.Label_SetText(addBuyPrice, buyPirce);
 				priceType = 4;
 			}
@@ -426,7 +426,7 @@ public class UI_GachaResultPopup : MonoBehaviour
 			{
 				// 황금 열쇠 사용에서 오는 1회 사용
 				if (null != addBuyIcon) { addBuyIcon.spriteName = Util_NGUI.GetUIIconName(Delta.Protocol.eMailType.GoldKey); }
-				buyPirce = string.Format(kSingletonPersistent<TableManager>.Instance.GetLanguageString((uint)10003), levelData.OneCashTreasureNeedKey);
+				buyPirce = string.Format(kSingletonPersistent<TableManager>.Instance.GetLanguageString(10003), levelData.OneCashTreasureNeedKey);
 				Util_NGUI.Label_SetText(addBuyPrice, buyPirce);
 				priceType = 2;
 			}
@@ -434,11 +434,11 @@ public class UI_GachaResultPopup : MonoBehaviour
 		else
 		{
 			//Text Set
-			Util_NGUI.Label_SetText(addBuyText, kSingletonPersistent<TableManager>.Instance.GetLanguageString((uint)28008));//5번 뽑기
+			Util_NGUI.Label_SetText(addBuyText, kSingletonPersistent<TableManager>.Instance.GetLanguageString(28008));//5번 뽑기
 			//AddBuy Icon
 			if (null != addBuyIcon) { addBuyIcon.spriteName = Util_NGUI.GetUIIconName(Delta.Protocol.eMailType.Cash); }
 			//Cost Text
-			buyPirce = string.Format(kSingletonPersistent<TableManager>.Instance.GetLanguageString((uint)10003), levelData.FiveCashTreasureNeedGem);
+			buyPirce = string.Format(kSingletonPersistent<TableManager>.Instance.GetLanguageString(10003), levelData.FiveCashTreasureNeedGem);
 			Util_NGUI.Label_SetText(addBuyPrice, buyPirce);
 			priceType = 4;
 		}
@@ -449,8 +449,8 @@ public class UI_GachaResultPopup : MonoBehaviour
 	/// </summary>
 	public void OnAddBuy()
 	{
-		// Only machine type 2 can draw again from this popup.
-		if (2 != machineType)
+		// Only the Special machine can draw again from this popup.
+		if (GachaUseReq.eMachine.Special != (GachaUseReq.eMachine)machineType)
 		{
 			return;	// 골드 열쇠의 경우 구매 불가
 		}

@@ -117,13 +117,13 @@ public class UI_LoadingCheck : MonoBehaviour
     /// <summary>
     /// UI Loading 패널을 붙일 UI Root 트랜스폼을 설정합니다.
     /// </summary>
-    public void SetTransformRoot(Transform transform)
+    public void SetTransformRoot(Transform root)
     {
-        if (null != transform)
+        if (null != root)
         {
             // Re-parenting keeps the world transform, so local position and scale are reset to sit
             // at the new root's origin at unit size.
-            gameObject.transform.parent = transform;
+            gameObject.transform.parent = root;
             gameObject.transform.localPosition = Vector3.zero;
             gameObject.transform.localScale = Vector3.one;
 
@@ -131,7 +131,7 @@ public class UI_LoadingCheck : MonoBehaviour
             {
                 // Offsets the collider by the negated root position so the touch area stays over
                 // the same screen spot; a root at (0,50,0) gives a centre of (0,-50,0).
-                buttonBoxCollider.center = transform.localPosition * -1;
+                buttonBoxCollider.center = root.localPosition * -1;
             }
         }
     }

@@ -510,11 +510,11 @@ public class UI_Lobby : MonoBehaviour
 			// already passed, means the draw is available now.
 			if (0 >= goldFreeTime || 0 >= remainGoldFreeTime)
 			{
-				alert = kSingletonPersistent<TableManager>.Instance.GetLanguageString((uint)101002);//재료 : 무료 가챠 안내 : 황금 열쇠
+				alert = kSingletonPersistent<TableManager>.Instance.GetLanguageString(101002);//재료 : 무료 가챠 안내 : 황금 열쇠
 			}
 			else if (0 >= freeTime || 0 >= remainFreeTime)
 			{
-				alert = kSingletonPersistent<TableManager>.Instance.GetLanguageString((uint)101001);//재료 : 무료 가챠 안내 : 삼각 열쇠
+				alert = kSingletonPersistent<TableManager>.Instance.GetLanguageString(101001);//재료 : 무료 가챠 안내 : 삼각 열쇠
 			}
 			else
 			{

@@ -394,8 +394,7 @@ public class UI_WorldmapCameraInput : MonoBehaviour
 		if(!clicking)
 			return;
 		
-		float delta=touchPanDistance;
-		if(delta>touchClickedDistanceThresold)
+		if(touchPanDistance>touchClickedDistanceThresold)
 			return;
 		
 		// Needs a Camera on this same object and a Fire1 release in this frame, otherwise no ray
