@@ -1,9 +1,6 @@
 using Newtonsoft.Json;
 
 
-using yield			 = System.Collections.IEnumerator;
-
-
 
 namespace Delta.Protocol
 {
