@@ -92,7 +92,7 @@ public class Lobby : MonoBehaviour
 	{
 		UI_BagTuningSlot bag = UI_PopupManager.sOpen("UI/UI_MyBagPopup").GetComponentInChildren<UI_BagTuningSlot>();
 		bag.OpenBagTuningSlot();
-		for (int slotIndex = 1; slotIndex <= 8; ++slotIndex)
+		for (int slotIndex = 1; slotIndex <= (int)UI_BagTuningSlot.eTuningSlot.Type_End; ++slotIndex)
 		{
 			Delta.Protocol.TuningInfoRes.Slot slot = TuningDataManager.kInstance.GetTuningInfoToSlotIndex(slotIndex);
 			if (null != slot)
